@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class UILockBtn : MonoBehaviour
+{
+	public GameObject target;
+	public bool isRoulette;
+	public bool isChest;
+	
+	void Awake() {
+		if (target == null) target = gameObject;	
+	}
+	
+	// Use this for initialization
+	void Start () {
+		// With neither flag set the limit stays at int.MaxValue, so the target always stays
+		// visible.
+		int unlockLevel = int.MaxValue;
+		
+		if (isRoulette) unlockLevel = Params.inst.unlockLevelRoulette;
+		else if (isChest) unlockLevel = Params.inst.unlockLevelChest;
+		
+		// The lock object shows only while the current level is below the unlock level; at or past
+		// it the lock hides.
+		target.SetActive(GameSave.inst.currentLevel < unlockLevel);
+	}
+}
