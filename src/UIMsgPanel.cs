@@ -17,7 +17,7 @@ public class UIMsgPanel : UIBasePanel
         inst = this;
     }
 
-    public void Set(string tile, string msg, Action callback)
+    public void Set(string tile, string msg, Action callback = null)
     {
         _tile = tile;
         _msg = msg;

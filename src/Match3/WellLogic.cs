@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Match3 {
 	public class WellLogic : MonoBehaviour {
-		private UIWellLogic ui;
+		private UIRockLogic ui;
 		private Transform rock;
 		private float top;
 		private float down;
@@ -48,7 +48,7 @@ namespace Match3 {
 		}
 
 		private void Start() {
-			ui = FindObjectOfType<UIWellLogic>();
+			ui = FindObjectOfType<UIRockLogic>();
 			// The rock is never spawned; it must be placed on the field as the only Custom jewel.
 			logic.jdLogic.isActive = false;
 
