@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// Builds in code what Unity would load from scenes and prefabs, with blank placeholder art,
+/// and registers the scenes the game loads.
+/// </summary>
+public static partial class Host
+{
+    public static void Setup()
+    {
+        Engine.Reset();
+        Engine.RegisterScene("Preloader", () => BuildPreloader());
+        Engine.RegisterScene("Map", () => BuildMap());
+        Engine.RegisterScene("Game", () => BuildGame());
+        foreach (var empty in new[] { "ComicsStart", "ComicsEnd", "MainMenu" })
+            Engine.RegisterScene(empty, () => { });
+        BuildPersistent();
+    }
+
+    static partial void BuildPersistent();
+    static partial void BuildPreloader();
+    static partial void BuildMap();
+    static partial void BuildGame();
+}
