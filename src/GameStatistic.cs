@@ -3,7 +3,19 @@
 /// </summary>
 public enum StatID
 {
+    Score,
+    Step,
+    LevelTime,
+    MoneyUsed,
     DownElem,
+    Special,
+    Jewel0,
+    Jewel1,
+    Jewel2,
+    Jewel3,
+    Jewel4,
+    Jewel5,
+    Jewel6,
     SpinRoulette
 }
 
@@ -17,5 +29,10 @@ public static class GameStatistic
     public static void SendVar(StatID id, int value)
     {
         inst.SendVar(id.ToString(), value);
+    }
+
+    public static void ResetLevel()
+    {
+        inst.Reset();
     }
 }
