@@ -15,10 +15,15 @@ public static partial class Host
         foreach (var empty in new[] { "ComicsStart", "ComicsEnd", "MainMenu" })
             Engine.RegisterScene(empty, () => { });
         BuildPersistent();
+        BuildCommonPanels();
     }
 
     static partial void BuildPersistent();
     static partial void BuildPreloader();
     static partial void BuildMap();
     static partial void BuildGame();
+    // MsgNoCoins, ExitConfirmPanel, UIMsgPanel, UIWaitPanel: on a canvas that lives across scenes
+    static partial void BuildCommonPanels();
+    // the map's roulette, tasks, settings, social, feedback and support panels
+    static partial void BuildMapPanels(Transform mapCanvas);
 }

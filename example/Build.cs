@@ -1,0 +1,44 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Small builders for the scenes' objects.
+/// </summary>
+public static partial class Host
+{
+    /// <summary>
+    /// An object with the given components under parent (null: the scene's root).
+    /// </summary>
+    public static GameObject Add(string name, Transform parent, params Type[] components)
+    {
+        var go = new GameObject(name, components);
+        if (parent) go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    public static T Add<T>(string name, Transform parent) where T : Component
+    {
+        return Add(name, parent, typeof(RectTransform), typeof(T)).GetComponent<T>();
+    }
+
+    /// <summary>
+    /// A Text; with a term, an I2 Localize shows that term's translation on it.
+    /// </summary>
+    public static Text AddText(string name, Transform parent, string term = null)
+    {
+        var text = Add<Text>(name, parent);
+        if (term != null) text.gameObject.AddComponent<I2.Loc.Localize>().Term = term;
+        return text;
+    }
+
+    /// <summary>
+    /// A Button whose click calls onClick, as the scene's wiring would.
+    /// </summary>
+    public static Button AddButton(string name, Transform parent, UnityEngine.Events.UnityAction onClick)
+    {
+        var button = Add<Button>(name, parent);
+        button.onClick.AddListener(onClick);
+        return button;
+    }
+}
