@@ -34,6 +34,7 @@ namespace Fx {
             get { return startTime + Mathf.Max(time, 0f); }
         }
 
+        // Direct children first, then deeper.
         public static Transform FindChild(string name, Transform parent) {
             for(int i = 0; i < parent.childCount; i++) {
                 var child = parent.GetChild(i);

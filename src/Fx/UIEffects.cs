@@ -13,7 +13,8 @@ namespace Fx {
         }
 
         protected override void OnBegin() {
-            _from = _slider.value;
+            if(_slider != null)
+                _from = _slider.value;
         }
 
         protected override void OnUpdate(float k) {
@@ -34,7 +35,7 @@ namespace Fx {
         }
 
         protected override void OnBegin() {
-            if(!int.TryParse(_text.text, out _from))
+            if(_text == null || !int.TryParse(_text.text, out _from))
                 _from = 0;
         }
 
