@@ -52,9 +52,8 @@ public class PrizeManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Weighted pick. With chances 100, 50 and a roll in [0,150): a roll of 100 still picks the
-	/// first prize because the test is &gt;=, so the first prize gets one extra slot. An empty list
-	/// or all zero chances returns null or the first prize only.
+	/// Weighted pick: each prize owns as many values of the roll in [0, total) as its chance, so a
+	/// prize of chance 0 is never drawn. An empty list or all zero chances returns null.
 	/// </summary>
 	public Prize GetRandomPrizeByList(List<Prize> list)
 	{
@@ -67,7 +66,7 @@ public class PrizeManager : MonoBehaviour
 		for (int i = 0; i < list.Count; i++)
 		{
 			Prize prize = list[i];
-			if (prize.chance >= summ)
+			if (summ < prize.chance)
 				return prize;
 
 			summ -= prize.chance;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The tutorial: steps that wait for game events.
+/// The tutorial: one tip per event, shown the first time the event comes ("tut_" + event).
 /// </summary>
 public class TutorialMan : MonoBehaviour
 {
@@ -20,10 +20,13 @@ public class TutorialMan : MonoBehaviour
 
     public bool HaveStepByEvent(Event e)
     {
-        return false;
+        return !GameSave.GetData("tut_" + e, false);
     }
 
     public void Notify(Event e)
     {
+        if (!HaveStepByEvent(e)) return;
+        GameSave.SetData("tut_" + e, true);
+        UIMsgPanel.inst.ShowMsg("tutorial", "tut_" + e, null);
     }
 }

@@ -16,8 +16,8 @@ public class UILockBtn : MonoBehaviour
 		// visible.
 		int unlockLevel = int.MaxValue;
 		
-		if (isRoulette) unlockLevel = Params.inst.unlockLevelRoulette;
-		else if (isChest) unlockLevel = Params.inst.unlockLevelChest;
+		if (isRoulette) unlockLevel = GameSave.GetData("roulettet_lock", true) ? Params.inst.unlockLevelRoulette : 0;
+		else if (isChest) unlockLevel = GameSave.GetData("chest_lock", true) ? Params.inst.unlockLevelChest : 0;
 		
 		// The lock object shows only while the current level is below the unlock level; at or past
 		// it the lock hides.

@@ -1,6 +1,10 @@
+using UnityEngine.UI;
+
 public class UIUnlockBonusPanel : UIBasePanel
 {
     public static UIUnlockBonusPanel inst { get; private set; }
+
+    public Image icon;
 
     protected override void Awake()
     {
@@ -10,6 +14,7 @@ public class UIUnlockBonusPanel : UIBasePanel
 
     public void ShowUnlock(RewardType rewardType)
     {
+        icon.sprite = GameController.assets.GetSprite(rewardType + "_icon");
         ShowQueue();
     }
 }
