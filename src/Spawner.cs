@@ -21,10 +21,43 @@ public class Spawner : MonoBehaviour
 
     public static GameObject Instantiate(string name, Transform parent)
     {
-        return null;
+        Stack<GameObject> free;
+        if (inst._free.TryGetValue(name, out free))
+        {
+            while (free.Count > 0)
+            {
+                var go = free.Pop();
+                if (go == null) continue;
+                go.transform.SetParent(parent, false);
+                go.SetActive(true);
+                go.SendMessage("Reset");
+                return go;
+            }
+        }
+        var prefab = inst.assets.GetPrefab(name);
+        if (prefab == null) return null;
+        var made = Instantiate(prefab, parent);
+        inst._names[made] = name;
+        return made;
     }
 
+    /// <summary>
+    /// Deactivates the object and keeps it for the next Instantiate of its name; an object the
+    /// pool did not make is destroyed.
+    /// </summary>
     public static void Release(GameObject go)
     {
+        string name;
+        if (go == null) return;
+        if (!inst || !inst._names.TryGetValue(go, out name))
+        {
+            Destroy(go);
+            return;
+        }
+        go.SetActive(false);
+        go.transform.SetParent(inst.transform, false);
+        Stack<GameObject> free;
+        if (!inst._free.TryGetValue(name, out free)) inst._free[name] = free = new Stack<GameObject>();
+        if (!free.Contains(go)) free.Push(go);
     }
 }
