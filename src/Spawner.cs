@@ -36,7 +36,7 @@ public class Spawner : MonoBehaviour
         }
         var prefab = inst.assets.GetPrefab(name);
         if (prefab == null) return null;
-        var made = Instantiate(prefab, parent);
+        var made = Instantiate(prefab, parent, false);
         inst._names[made] = name;
         return made;
     }
