@@ -3,7 +3,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Lives across scenes and moves the game between them.
+/// Lives across scenes and moves the game between them; loads the save, keeps lives coming back
+/// and level time counting, writes the save at the end of a frame that changed it.
 /// </summary>
 public class GameController : MonoBehaviour
 {
@@ -15,12 +16,30 @@ public class GameController : MonoBehaviour
 
     public static bool IsGameScene { get { return currentSceneName == "Game"; } }
 
-    public static DateTime timeNow { get { return DateTime.Now; } }
+    static DateTime _startTime = DateTime.Now;
+
+    /// <summary>
+    /// The current time: the engine's clock counted from the program's start.
+    /// </summary>
+    public static DateTime timeNow { get { return _startTime.AddSeconds(Time.unscaledTime); } }
 
     void Awake()
     {
         inst = this;
         DontDestroyOnLoad(gameObject);
+        GameSave.Load();
+    }
+
+    void Update()
+    {
+        GameSave.inst.UpdateLife();
+        if (Level.current) GameStatistic.inst.SendVar(StatID.LevelTime.ToString(), Time.deltaTime);
+        PanelManager.Update();
+    }
+
+    void LateUpdate()
+    {
+        GameSave.SaveIfDirty();
     }
 
     public static void GotoMap()
@@ -40,10 +59,16 @@ public class GameController : MonoBehaviour
 
     public static void ChangeLanguage()
     {
+        var langs = I2.Loc.LocalizationManager.languages;
+        var next = langs[(Array.IndexOf(langs, I2.Loc.LocalizationManager.CurrentLanguage) + 1) % langs.Length];
+        I2.Loc.LocalizationManager.CurrentLanguage = next;
+        GameSave.SetData("lang", next);
+        Localization.RaiseChangeLanguage();
     }
 
     public static void Quit()
     {
+        GameSave.SaveIfDirty();
         Application.Quit();
     }
 }

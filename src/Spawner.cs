@@ -30,7 +30,7 @@ public class Spawner : MonoBehaviour
                 if (go == null) continue;
                 go.transform.SetParent(parent, false);
                 go.SetActive(true);
-                go.SendMessage("Reset");
+                go.SendMessage("Reset", SendMessageOptions.DontRequireReceiver);
                 return go;
             }
         }
