@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// The game's levels, loaded from the levels data file.
 /// </summary>
+[Serializable]
 public class LevelManager
 {
     public static LevelManager inst = new LevelManager();
@@ -24,7 +26,12 @@ public class LevelManager
         public class ComplexityData { public int tryCount; }
 
         [Serializable]
-        public class FieldData { public string specials = string.Empty; }
+        public class FieldData
+        {
+            public string specials = string.Empty;
+            public List<string> cells = new List<string>();
+            public List<string> flags = new List<string>();
+        }
 
         [Serializable]
         public class SpecialData { public int chance = 5; }
@@ -37,16 +44,24 @@ public class LevelManager
 
         public int index;
         public int mode;
+        public int colors = 5;
+        public int steps = 20;
         public string starsScore = "1000;2000;3000";
+        public string firstReward = string.Empty;
+        public GarbageElemData garbage;
         public ComplexityData complexity = new ComplexityData();
         public FieldData field = new FieldData();
         public SpecialData special = new SpecialData();
         public BugsData bugs = new BugsData();
         public List<RequirementData> requirements = new List<RequirementData>();
 
+        /// <summary>
+        /// The reward for a win after completeCount earlier wins ("first;second;...").
+        /// </summary>
         public int GetFirstRewardCount(int completeCount)
         {
-            return 0;
+            var rewards = firstReward.Split(';');
+            return completeCount >= 0 && completeCount < rewards.Length && rewards[completeCount] != string.Empty ? int.Parse(rewards[completeCount]) : 0;
         }
 
         public int GetRequirementNeed(string stat)
@@ -57,12 +72,13 @@ public class LevelManager
 
         public int GetScoreByStars(int stars)
         {
-            return 0;
+            var scores = starsScore.Split(';');
+            return stars > 0 ? int.Parse(scores[Math.Min(stars, scores.Length) - 1]) : 0;
         }
 
         public int GetStarsByScore(int score)
         {
-            return 0;
+            return Array.FindAll(starsScore.Split(';'), s => int.Parse(s) <= score).Length;
         }
     }
 
@@ -78,5 +94,8 @@ public class LevelManager
 
     public void LoadFromCash()
     {
+        levels = JsonUtility.FromJson<LevelManager>(Resources.Load<TextAsset>("Levels").text).levels;
+        for (int i = 0; i < levels.Count; i++)
+            levels[i].index = i;
     }
 }

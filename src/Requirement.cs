@@ -16,9 +16,32 @@ public class Requirement
     {
         this.statName = statName;
         this.needVal = needVal;
+        val = GameStatistic.inst.GetStatValue(statName);
+        GameStatistic.inst.RegisterCallback(statName, OnStat);
     }
 
     public float leftVal { get { return Math.Max(needVal - val, 0); } }
 
     public bool isComplete { get { return val >= needVal; } }
+
+    /// <summary>
+    /// Stops following the statistic.
+    /// </summary>
+    public void Release()
+    {
+        GameStatistic.inst.UnregisterCallback(statName, OnStat);
+    }
+
+    public void Refresh()
+    {
+        OnStat(val);
+    }
+
+    void OnStat(float value)
+    {
+        bool wasComplete = isComplete;
+        val = value;
+        if (OnChange != null) OnChange(this);
+        if (!wasComplete && isComplete && OnComplete != null) OnComplete(this);
+    }
 }

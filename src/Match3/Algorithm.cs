@@ -25,6 +25,17 @@ namespace Match3 {
             return generator.Generate();
         }
 
+        /// <summary>
+        /// Sets a random type on itr that makes no match there, and returns it.
+        /// </summary>
+        public int GetNewTypeJewel(int itr) {
+            int tries = 0;
+            do {
+                field.SetType(itr, GetRandomTypeJewel());
+            } while(IsMatch(itr) && ++tries < 20);
+            return field.GetType(itr);
+        }
+
         public Index GetTopCell(int col) {
             for(int j = 0; j < field.rows; j++)
                 if(!field.IsHole(j * field.cols + col))
