@@ -172,11 +172,14 @@ namespace Match3 {
 
         private void OnSwapComplete(SwapJewelsAction action) {
             int a = action.itr, b = action.itr2;
+            Jewel ja = gf.GetJewel(a), jb = gf.GetJewel(b);
+            // The swap's effects end first, so a swap back starts from where the jewels stand.
+            Fx.FxManager.GetEffectProc(ja.gameObject).DoneEffects();
+            Fx.FxManager.GetEffectProc(jb.gameObject).DoneEffects();
             field.SetLock(a, false);
             field.SetLock(b, false);
             if(action.isBack)
                 return;
-            Jewel ja = gf.GetJewel(a), jb = gf.GetJewel(b);
             gf.SetJewel(a, jb);
             gf.SetJewel(b, ja);
             if(TrySuper(a, b) || TrySuper(b, a) || algorithm.IsMatch(a) || algorithm.IsMatch(b)) {
@@ -232,12 +235,13 @@ namespace Match3 {
             foreach(MatchResult res in results.OrderByDescending(r => r.numMatch)) {
                 if(used.Contains(res.checkItr))
                     continue;
-                int bonusItr = res.bonusType != BonusType.None && !gf.GetJewel(res.checkItr).isBonus ? res.checkItr : -1;
+                if(res.bonusType != BonusType.None && !gf.GetJewel(res.checkItr).isBonus) {
+                    used.Add(res.checkItr);
+                    TurnJewelInBonus(res.checkItr, res.bonusType, true);
+                }
                 foreach(int itr in res.indexes)
-                    if(used.Add(itr) && itr != bonusItr)
+                    if(used.Add(itr))
                         OnMatchJewel(itr, MatchType.Normal, true);
-                if(bonusItr >= 0)
-                    TurnJewelInBonus(bonusItr, res.bonusType, true);
             }
             return results.Count > 0;
         }
