@@ -24,6 +24,9 @@ public static partial class Host
     static partial void BuildGame();
     // MsgNoCoins, ExitConfirmPanel, UIMsgPanel, UIWaitPanel: on a canvas that lives across scenes
     static partial void BuildCommonPanels();
+    // the level modes' screen parts (UIPyramid, UISfinksLogic, UIRockLogic, UITotemLogic,
+    // UIIndiaManLogic) and the boosters' drag and drop, under the game's canvas
+    static partial void BuildModeParts(Transform gameCanvas);
     // the map's roulette, tasks, settings, social, feedback and support panels
     static partial void BuildMapPanels(Transform mapCanvas);
 }
