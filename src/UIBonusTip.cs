@@ -1,11 +1,6 @@
-using UnityEngine;
-using UnityEngine.UI;
-
 /// <summary>
-/// A start bonus offered on the bonus tip panel.
+/// A start bonus offered on the bonus tip panel after losses; it behaves as on the start panel.
 /// </summary>
-public class UIBonusTip : MonoBehaviour
+public class UIBonusTip : UIBonus
 {
-    public ItemManager.ItemType itemType;
-    public Toggle toggle;
 }

@@ -1,17 +1,24 @@
-// Stand-in for the rewarded-video ad service: no ads can be had here. It shows no video and
-// gives the reward only when a test says a video was watched.
+// Stand-in for the rewarded-video ad service: no ad network can be had here, so no video is
+// ready unless the host says one is (videosReady); a video shown ends after videoLength seconds
+// of game time and then gives its reward.
 using System;
 
 public class ADManager
 {
     public static ADManager inst = new ADManager();
 
+    public int videosReady;
+    public float videoLength = 30;
+
     public bool HasRewardedVideo()
     {
-        return false;
+        return videosReady > 0;
     }
 
     public void ShowRewardedVideo(Action onComplete)
     {
+        if (!HasRewardedVideo()) return;
+        videosReady--;
+        ProcessDelay.Cell(onComplete, videoLength);
     }
 }

@@ -1,0 +1,203 @@
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+/// <summary>
+/// The "Preloader" and "Map" scenes, and the overlay that carries the game between scenes.
+/// </summary>
+public static partial class Host
+{
+    public const int mapExtraLevels = 3;
+    const float levelStep = 250;
+
+    // A component on a new object; under an inactive root its Awake waits until the scene is switched on.
+    static T Part<T>(string name, Transform parent) where T : Component
+    {
+        return Add(name, parent, typeof(RectTransform)).AddComponent<T>();
+    }
+
+    // Sets a serialized field, private ones too, as the scene file would.
+    static void SetSerialized(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    static GameObject InactiveRoot(string name)
+    {
+        var root = Add(name, null, typeof(RectTransform), typeof(Canvas));
+        root.SetActive(false);
+        return root;
+    }
+
+    static Text PlainText(string name, Transform parent, string text)
+    {
+        var t = AddText(name, parent);
+        t.text = text;
+        return t;
+    }
+
+    /// <summary>
+    /// The loading panel, the reward that flies to the map's coins and the start bonuses that fly
+    /// into the game: one set that lives across scenes.
+    /// </summary>
+    static void BuildOverlay()
+    {
+        if (UILoadingPanel.inst) return;
+        var root = InactiveRoot("Overlay");
+        Object.DontDestroyOnLoad(root);
+
+        var loading = Part<UILoadingPanel>("LoadingPanel", root.transform);
+        var panel = Add("panel", loading.transform, typeof(RectTransform));
+        foreach (var side in new[] { "left", "right", "hint" }) Add(side, panel.transform, typeof(RectTransform));
+        SetSerialized(loading, "panel", panel);
+        SetSerialized(loading, "progressBar", Add<Slider>("progress", panel.transform));
+        loading.OnStartLoadScene = new UnityEvent();
+
+        var reward = Part<UIMigrateRewardPanel>("MigrateReward", root.transform);
+        reward.rewardText = AddText("count", Add("reward", reward.transform, typeof(RectTransform), typeof(Image)).transform);
+
+        var bonuses = Part<UIMigrateBonuses>("MigrateBonuses", root.transform);
+        foreach (var type in new[] { ItemManager.ItemType.Steps, ItemManager.ItemType.Firework, ItemManager.ItemType.Bomb })
+        {
+            var startBonus = Part<UIStartBonus>(type.ToString(), bonuses.transform);
+            startBonus.itemType = type;
+            Add<Image>("icon", startBonus.transform);
+        }
+        root.SetActive(true);
+    }
+
+    static partial void BuildPreloader()
+    {
+        BuildOverlay();
+        var root = InactiveRoot("Canvas");
+        var pre = Part<UIPreloader>("Preloader", root.transform);
+        pre.Landscape = Add("Landscape", pre.transform, typeof(RectTransform));
+        pre.Portrait = Add("Portrait", pre.transform, typeof(RectTransform));
+        Add<Slider>("progress", pre.Landscape.transform);
+        Add<Slider>("progress", pre.Portrait.transform);
+        pre.playBtn = AddButton("playBtn", pre.transform, pre.OnClickPlayBtn).gameObject;
+        pre.canWaitClick = true;
+        root.SetActive(true);
+    }
+
+    static partial void BuildMap()
+    {
+        BuildOverlay();
+        Add("Main Camera", null, typeof(Camera)).transform.position = new Vector3(0, 0, -10);
+        var root = InactiveRoot("Canvas");
+        var canvas = root.transform;
+        var map = root.AddComponent<MapUI>();
+
+        var view = Add<RectTransform>("Viewport", canvas);
+        view.sizeDelta = new Vector2(Screen.width, Screen.height);
+        var back = Part<UIParallax>("Back", view);
+        map.content = Add<RectTransform>("Content", view);
+        back.target = map.content;
+        var cookies = Part<UIMapCookiesFx>("Cookies", map.content);
+        map.levels = cookies.levels = Add<RectTransform>("Levels", map.content);
+        int count = LevelManager.inst.countLevels + mapExtraLevels;
+        for (int i = 0; i < count; i++)
+        {
+            var level = Part<UIMapLevel>("Level", map.levels);
+            ((RectTransform)level.transform).anchoredPosition = new Vector2(i % 2 == 0 ? -150 : 150, -500 + i * levelStep);
+            AddButton("button", level.transform, level.OnClick);
+            level.current = Add("current", level.transform);
+            level.disabled = Add("disabled", level.transform, typeof(Animator));
+            level.disabled.GetComponent<Animator>().AddState("unlock", 1f);
+            level.star1 = Add("star1", level.transform);
+            level.star2 = Add("star2", level.transform);
+            level.star3 = Add("star3", level.transform);
+            level.shane = Add("shane", level.transform);
+            level.reward = Add("reward", level.transform);
+            level.numLabel = AddText("num", level.transform);
+            level.playerAvatar = Add<Image>("avatar", Add("player", level.transform, typeof(RectTransform)).transform);
+            // the cookies on the path below this level
+            for (int c = -1; c <= 1; c += 2)
+                Add<Image>("cookie", cookies.transform).transform.localPosition = new Vector3(c * 80, -600 + i * levelStep);
+        }
+
+        var main = Part<UIMapMainPanel>("MainPanel", canvas);
+        main.Landscape = Add("Landscape", main.transform, typeof(RectTransform));
+        main.Portrait = Add("Portrait", main.transform, typeof(RectTransform));
+        main.MobileLandscape = Add("MobileLandscape", main.transform, typeof(RectTransform));
+        Part<UILockBtn>("rouletteLock", main.Portrait.transform).isRoulette = true;
+        Part<UILockBtn>("chestLock", main.Portrait.transform).isChest = true;
+
+        var player = Part<UIPlayerPanel>("PlayerPanel", canvas);
+        player.modal = false;
+        var money = Add("money", player.transform, typeof(RectTransform));
+        Add<Image>("icon", money.transform);
+        player.moneyText = AddText("moneyText", money.transform);
+        player.moneyText.gameObject.AddComponent<UIPlayerDataText>().dataName = "prem";
+        player.moneyPlusBtn = AddButton("moneyPlusBtn", money.transform, player.OnClickPremPlus).gameObject;
+        AddText("lifeText", player.transform).gameObject.AddComponent<UIPlayerDataText>().dataName = "life";
+        player.lifePlusBtn = AddButton("lifePlusBtn", player.transform, player.OnClickLifePlus).gameObject;
+        player.menuBtn = AddButton("menuBtn", player.transform, player.OnClickExit).gameObject;
+
+        BuildStartLevelPanel(canvas);
+
+        var shop = Part<UILifesShopPanel>("LifesShopPanel", canvas);
+        shop.oneLifePrice = PlainText("oneLifePrice", AddButton("buy", shop.transform, shop.OnBuyClick).transform, "30");
+        shop.refillLifePrice = PlainText("refillLifePrice", AddButton("refill", shop.transform, shop.OnRefillClick).transform, "100");
+        shop.watchVideoBtn = AddButton("video", shop.transform, shop.OnWatchVideoClick);
+        AddButton("close", shop.transform, shop.Hide);
+
+        var lifesOut = Part<UILifesOutPanel>("LifesOutPanel", canvas);
+        AddButton("buy", lifesOut.transform, lifesOut.OnBuyClick);
+        AddButton("wait", lifesOut.transform, lifesOut.OnWaitClick);
+
+        var coins = Part<UICoinsShopPanel>("CoinsShopPanel", canvas);
+        for (int i = 0; i < 4; i++)
+        {
+            var pack = Add("pack" + i, coins.transform, typeof(RectTransform));
+            foreach (bool isCase in new[] { true, false })
+            {
+                var price = AddText(isCase ? "jewels" : "price", pack.transform).gameObject.AddComponent<UITextPurshasesPrice>();
+                price.isCase = isCase;
+                price.pack = i;
+            }
+        }
+        AddButton("close", coins.transform, coins.Hide);
+
+        BuildMapPanels(canvas);
+        map.taskPanel = root.GetComponentInChildren<UIGameTaskPanel>(true);
+        root.SetActive(true);
+    }
+
+    static void BuildStartLevelPanel(Transform canvas)
+    {
+        var panel = Part<UIStartLevelPanel>("StartLevelPanel", canvas);
+        // the game starts when the hide animation ends
+        var anim = panel.gameObject.AddComponent<Animator>();
+        anim.AddState("show", 0.25f);
+        anim.AddState("hide", 0.25f);
+        var stars = Add("stars", panel.transform, typeof(RectTransform));
+        for (int i = 0; i < 3; i++) Add("star", stars.transform, typeof(RectTransform));
+        SetSerialized(panel, "stars", stars.transform);
+        SetSerialized(panel, "levelText", AddText("levelText", panel.transform, "level_num"));
+        var mode = Part<UIGameMode>("mode", panel.transform);
+        mode.mods = new GameObject[(int)GameMode.Mix6];
+        for (int i = 0; i < mode.mods.Length; i++) mode.mods[i] = Add("mode" + i, mode.transform, typeof(RectTransform));
+        SetSerialized(panel, "gameMode", mode);
+        SetSerialized(panel, "rewardCountText", AddText("count", Add("reward", panel.transform, typeof(RectTransform)).transform));
+
+        panel.bonuses = Add<RectTransform>("bonuses", panel.transform);
+        var types = new[] { ItemManager.ItemType.Steps, ItemManager.ItemType.Firework, ItemManager.ItemType.Bomb };
+        var elems = new GameObject[types.Length];
+        for (int i = 0; i < types.Length; i++)
+        {
+            var bonus = Part<UIBonus>(types[i].ToString(), panel.bonuses);
+            bonus.itemType = types[i];
+            bonus.toggle = bonus.gameObject.AddComponent<Toggle>();
+            bonus.toggle.onValueChanged.AddListener(bonus.OnToggle);
+            elems[i] = bonus.gameObject;
+        }
+        SetSerialized(panel, "bonusesElems", elems);
+        panel.showElements = new[]
+        {
+            AddButton("play", panel.transform, panel.OnPlayClick).gameObject,
+            AddButton("close", panel.transform, panel.OnCloseClick).gameObject
+        };
+    }
+}
