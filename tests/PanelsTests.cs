@@ -1,0 +1,224 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class RouletteTests
+{
+    [Fact]
+    public void FreeSpinThenPaidSpinWithAndWithoutCoins()
+    {
+        Kit.OpenMap();
+        var rp = Kit.Open<UIRoulettePanel>("UIRoulettePanel");
+        Assert.False(Kit.Shown(rp, "spin"));
+        Kit.Click(rp, "free_spin");
+        Engine.Run(11);
+        var prize = PrizeManager.inst.GetPrizeByName(rp.itemName.GetComponent<I2.Loc.Localize>().Term);
+        Assert.Equal(I2.Loc.ScriptLocalization.Get(prize.name), rp.itemName.text);
+        Assert.Equal(2, rp.prizeContainer.childCount);
+        Assert.Equal(1, GameStatistic.inst.GetStatValue("spins"));
+
+        Kit.Click(rp, "take");
+        Assert.Equal("20", Kit.Text(rp, "spin/cost"));
+        GameSave.inst.TrySpendPrem(GameSave.inst.numPrem);
+        Kit.Click(rp, "spin");
+        Assert.True(rp.spinBtn.interactable);
+        GameSave.inst.AddPrem(25);
+        Kit.Click(rp, "spin");
+        Assert.Equal(5, GameSave.inst.numPrem);
+        Engine.Run(11);
+        Kit.Click(rp, "take");
+        Assert.Equal("30", Kit.Text(rp, "spin/cost"));
+
+        Kit.Click(rp, "close");
+        Engine.Run(1);
+        Assert.True(PanelManager.GetPanel("MsgNoCoins").visible);
+    }
+
+    [Fact]
+    public void TimerGivesTheFreeSpinBack()
+    {
+        Kit.OpenMap();
+        var rp = Kit.Open<UIRoulettePanel>("UIRoulettePanel");
+        Kit.Click(rp, "free_spin");
+        Engine.Run(11);
+        Kit.Click(rp, "take");
+        Assert.False(Kit.Shown(rp, "free_spin"));
+        Engine.Step(Params.inst.rouletteTimeSpinFree * 60 - 30);
+        Assert.False(Kit.Shown(rp, "free_spin"));
+        Engine.Step(60);
+        Assert.True(Kit.Shown(rp, "free_spin"));
+        Assert.False(Kit.Shown(rp, "spin"));
+    }
+
+    [Fact]
+    public void WeightedDrawNeverGivesAChanceZeroPrize()
+    {
+        Kit.OpenMap();
+        var zero = new PrizeManager.Prize { chance = 0 };
+        var one = new PrizeManager.Prize { chance = 1 };
+        var three = new PrizeManager.Prize { chance = 3 };
+        var list = new List<PrizeManager.Prize> { zero, one, three };
+        var drawn = new Dictionary<PrizeManager.Prize, int> { { zero, 0 }, { one, 0 }, { three, 0 } };
+        for (int i = 0; i < 4000; i++) drawn[PrizeManager.inst.GetRandomPrizeByList(list)]++;
+        Assert.Equal(0, drawn[zero]);
+        Assert.InRange(drawn[one], 850, 1150);
+        Assert.Null(PrizeManager.inst.GetRandomPrizeByList(new List<PrizeManager.Prize> { zero }));
+    }
+
+    [Fact]
+    public void EveryRewardKindIsAccepted()
+    {
+        Kit.OpenMap();
+        var main = Object.FindObjectOfType<UIMapMainPanel>();
+        Assert.True(Kit.Shown(main, "Portrait/rouletteLock") && Kit.Shown(main, "Portrait/chestLock"));
+        RewardData.AcceptReward(RewardType.UnlockRoulette, 1);
+        RewardData.AcceptReward(RewardType.UnlockChest, 1);
+        SceneManager.LoadScene("Map");
+        Engine.Run(0.5f);
+        main = Object.FindObjectOfType<UIMapMainPanel>();
+        Assert.False(Kit.Shown(main, "Portrait/rouletteLock") || Kit.Shown(main, "Portrait/chestLock"));
+
+        GameSave.inst.FailLevel(0, 0);
+        RewardData.AcceptReward(RewardType.Coins, 40);
+        RewardData.AcceptReward(RewardType.Life, 1);
+        RewardData.AcceptReward(RewardType.LifeUnlim, 30);
+        Assert.Equal(40, GameSave.inst.numPrem);
+        Assert.Equal(Params.inst.maxLife, GameSave.inst.numLife);
+        Assert.True(GameSave.inst.IsUnlimitLife());
+        GameSave.inst.Debug_SetCurrLevel(999);
+        foreach (var item in System.Enum.GetValues<ItemManager.ItemType>())
+        {
+            if (item == ItemManager.ItemType.Bailer) continue;
+            int had = ItemManager.inst.GetCount(item);
+            RewardData.AcceptReward(System.Enum.Parse<RewardType>(item.ToString()), 2);
+            Assert.Equal(had + 2, ItemManager.inst.GetCount(item));
+        }
+    }
+}
+
+public class TaskTests
+{
+    [Fact]
+    public void TaskProgressAndClaimingItsReward()
+    {
+        Kit.OpenMap();
+        var tp = Kit.Open<UIGameTaskPanel>("UIGameTaskPanel");
+        var rows = tp.Container.GetComponentsInChildren<UIGameTaskItem>();
+        Assert.Equal(6, rows.Length);
+        Assert.Equal("Complete level 1", Kit.Text(rows[0], "descr"));
+        Assert.Equal("0/3", Kit.Text(rows[1], "progress"));
+        Assert.False(Kit.Shown(rows[0], "reward/get"));
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("tut_ShowTasks"), UIMsgPanel.inst._msgText.text);
+        Kit.Click(UIMsgPanel.inst, "ok");
+        Kit.Click(tp, "close");
+
+        GameStatistic.SendVar(StatID.SpinRoulette, 1);
+        GameSave.inst.CompleteLevel(0, 100, 10, 1, 0);
+        SceneManager.LoadScene("Map");
+        Engine.Run(1);
+        Assert.True(tp = UIGameTaskPanel.inst);
+        Assert.True(tp.visible);
+        Assert.True(GameTaskManager.inst.isNotify);
+        rows = tp.Container.GetComponentsInChildren<UIGameTaskItem>();
+        Assert.Equal("1/3", Kit.Text(rows[1], "progress"));
+        Kit.Click(rows[0], "reward/get");
+        Engine.Run(1);
+        Assert.False(tp.visible);
+        Assert.False(GameSave.GetData("roulettet_lock", true));
+        Assert.False(GameTaskManager.inst.isNotify);
+        Assert.Equal(5, GameTaskManager.inst.GetTaskList(GameSave.inst.currentLevel).Count);
+    }
+}
+
+public class SettingsTests
+{
+    [Fact]
+    public void TogglesPersist()
+    {
+        Kit.OpenMap();
+        var sp = Kit.Open<UISettingsPanel>("UISettingsPanel");
+        Assert.True(sp.musicToggle.isOn && sp.sfxToggle.isOn && !sp.fullscreenToggle.isOn);
+        sp.musicToggle.isOn = false;
+        sp.fullscreenToggle.isOn = true;
+        Kit.Click(sp, "close");
+        Assert.True(Screen.fullScreen);
+
+        Kit.OpenMap(true);
+        sp = Kit.Open<UISettingsPanel>("UISettingsPanel");
+        Assert.True(!sp.musicToggle.isOn && sp.sfxToggle.isOn && sp.fullscreenToggle.isOn);
+    }
+
+    [Fact]
+    public void ResetSaveStartsOver()
+    {
+        Kit.OpenMap();
+        GameSave.inst.Debug_SetCurrLevel(4);
+        GameSave.inst.AddPrem(100);
+        var sp = Kit.Open<UISettingsPanel>("UISettingsPanel");
+        Kit.Click(sp, "reset_save");
+        Engine.Run(3);
+        Assert.Equal(0, GameSave.inst.currentLevel);
+        Assert.Equal(0, GameSave.inst.numPrem);
+        Assert.NotEqual(sp, PanelManager.GetPanel("UISettingsPanel"));
+    }
+
+    [Fact]
+    public void LanguageChange()
+    {
+        Kit.OpenMap();
+        var sp = Kit.Open<UISettingsPanel>("UISettingsPanel");
+        Assert.Equal("Settings", Kit.Text(sp, "title"));
+        Kit.Click(sp, "language");
+        Assert.Equal("Настройки", Kit.Text(sp, "title"));
+        Kit.Click(sp, "language");
+        Assert.Equal("Settings", Kit.Text(sp, "title"));
+    }
+
+    [Fact]
+    public void LoginAndLogout()
+    {
+        Kit.OpenMap();
+        var sp = Kit.Open<UISettingsPanel>("UISettingsPanel");
+        Assert.False(Kit.Shown(sp, "social/logout"));
+        Kit.Click(sp, "social/login");
+        Assert.Equal(System.Environment.UserName, Kit.Text(sp, "userName"));
+        Assert.False(Kit.Shown(sp, "social/login"));
+        Kit.Click(sp, "social/logout");
+        Assert.Equal("", Kit.Text(sp, "userName"));
+        Assert.True(Kit.Shown(sp, "social/login"));
+    }
+}
+
+public class FeedbackTests
+{
+    [Fact]
+    public void FeedbackSentAndFailingOffline()
+    {
+        Kit.OpenMap();
+        var fp = Kit.Open<UIFeedbackPanel>("UIFeedbackPanel");
+        Kit.Click(fp, "starBtn2");
+        fp.input.text = "Nice";
+        Kit.Click(fp, "send");
+        Engine.Run(1);
+        var outbox = Directory.GetFiles(Path.Combine(Application.persistentDataPath, "outbox"));
+        Assert.Equal("[***]\nNice", File.ReadAllText(Assert.Single(outbox)));
+        Assert.Equal("Your message has been sent", UIMsgPanel.inst._msgText.text);
+        Kit.Click(UIMsgPanel.inst, "ok");
+
+        SweetHouseServer.inst.offline = true;
+        fp = Kit.Open<UIFeedbackPanel>("UIFeedbackPanel");
+        Kit.Click(fp, "send");
+        Engine.Run(14);
+        Assert.True(UIWaitPanel.inst.visible);
+        Engine.Run(2);
+        Assert.False(UIWaitPanel.inst.visible);
+        Kit.Click(fp, "close");
+        Engine.Run(1);
+        Assert.True(UIMsgPanel.inst.visible);
+        Assert.Equal("No internet connection", UIMsgPanel.inst._msgText.text);
+        Assert.Single(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "outbox")));
+    }
+}
