@@ -11,27 +11,29 @@ public class RouletteTests
     public void FreeSpinThenPaidSpinWithAndWithoutCoins()
     {
         Kit.OpenMap();
+        PrizeManager.inst.listPrize.ForEach(p => p.chance = p.name == "rp_coins50" ? 1 : 0);
         var rp = Kit.Open<UIRoulettePanel>("UIRoulettePanel");
         Assert.False(Kit.Shown(rp, "spin"));
         Kit.Click(rp, "free_spin");
         Engine.Run(11);
-        var prize = PrizeManager.inst.GetPrizeByName(rp.itemName.GetComponent<I2.Loc.Localize>().Term);
-        Assert.Equal(I2.Loc.ScriptLocalization.Get(prize.name), rp.itemName.text);
+        Assert.Equal(50, GameSave.inst.numPrem);
+        Assert.Equal("50 coins", rp.itemName.text);
         Assert.Equal(2, rp.prizeContainer.childCount);
         Assert.Equal(1, GameStatistic.inst.GetStatValue("spins"));
 
         Kit.Click(rp, "take");
         Assert.Equal("20", Kit.Text(rp, "spin/cost"));
-        GameSave.inst.TrySpendPrem(GameSave.inst.numPrem);
         Kit.Click(rp, "spin");
-        Assert.True(rp.spinBtn.interactable);
-        GameSave.inst.AddPrem(25);
-        Kit.Click(rp, "spin");
-        Assert.Equal(5, GameSave.inst.numPrem);
+        Assert.Equal(30, GameSave.inst.numPrem);
         Engine.Run(11);
         Kit.Click(rp, "take");
+        Assert.Equal(80, GameSave.inst.numPrem);
         Assert.Equal("30", Kit.Text(rp, "spin/cost"));
 
+        GameSave.inst.TrySpendPrem(60);
+        Kit.Click(rp, "spin");
+        Assert.True(rp.spinBtn.interactable);
+        Assert.Equal(20, GameSave.inst.numPrem);
         Kit.Click(rp, "close");
         Engine.Run(1);
         Assert.True(PanelManager.GetPanel("MsgNoCoins").visible);
