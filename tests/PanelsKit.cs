@@ -11,6 +11,7 @@ static class Kit
     public static void OpenMap(bool restart = false)
     {
         if (!restart) Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "panels-tests", Guid.NewGuid().ToString("N"));
+        I2.Loc.LocalizationManager.CurrentLanguage = I2.Loc.LocalizationManager.languages[0];
         Host.Setup();
         Engine.throwExceptions = true;
         SceneManager.LoadScene("Map");
