@@ -33,7 +33,7 @@ public class GameController : MonoBehaviour
     void Update()
     {
         GameSave.inst.UpdateLife();
-        if (Level.current) GameStatistic.inst.SendVar(StatID.LevelTime.ToString(), Time.deltaTime);
+        if (IsGameScene) GameStatistic.inst.SendVar(StatID.LevelTime.ToString(), Time.deltaTime);
         PanelManager.Update();
     }
 
