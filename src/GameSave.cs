@@ -91,6 +91,7 @@ public class GameSave
         GameStatistic.inst.Load();
         var lang = GetData("lang", string.Empty);
         if (lang != string.Empty) I2.Loc.LocalizationManager.CurrentLanguage = lang;
+        UISettingsPanel.sToggleFullscreen(fullScreen);
         UpdateLife();
     }
 

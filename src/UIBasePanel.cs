@@ -25,6 +25,7 @@ public class UIBasePanel : MonoBehaviour
     Animator _animator;
     Vector3 _pivotShift;
     int _stateId;
+    bool _shown;
 
     protected virtual void Awake()
     {
@@ -53,7 +54,7 @@ public class UIBasePanel : MonoBehaviour
     public void Show()
     {
         if (visible) return;
-        visible = true;
+        visible = _shown = true;
         PanelManager.OnShow(this);
         gameObject.SetActive(true);
         OnShow();
@@ -62,8 +63,9 @@ public class UIBasePanel : MonoBehaviour
 
     public void Hide()
     {
-        if (!visible) return;
-        visible = false;
+        // Shown counts here even when a subclass has set visible false since.
+        if (!_shown) return;
+        visible = _shown = false;
         OnHide();
         PlayState("hide", () =>
         {

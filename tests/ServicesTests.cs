@@ -108,6 +108,54 @@ public class ServicesTests
     }
 
     [Fact]
+    public void WaitPanelTimesOutUnlessCancelled()
+    {
+        var wait = Host.Add<UIWaitPanel>("UIWaitPanel", null);
+        int timeouts = 0;
+        wait.ShowWait(15, () => timeouts++);
+        wait.CancelWait();
+        Engine.Run(16f);
+        wait.ShowWait(1, () => timeouts++);
+        Engine.Run(2f);
+        Assert.Equal(1, timeouts);
+        Assert.True(wait.visible);
+    }
+
+    [Fact]
+    public void SoundsAndScreenFollowTheSettings()
+    {
+        var settings = Host.Add<UISettingsPanel>("settings", null);
+        EndGameSound.inst.OnLevelComplete();
+        settings.ToggleSfx(false);
+        settings.ToggleMusic(false);
+        settings.ToggleFullscreen(true);
+        GameSfx.GetStar();
+        Engine.Step(0.1f);
+        Assert.Equal(new List<string> { "level_complete" }, AudioSource.log.FindAll(n => n != "music"));
+        Assert.True(Sounds.inst.music.mute);
+        Assert.True(Screen.fullScreen);
+    }
+
+    [Fact]
+    public void OrientationChangeReachesTheEventAndEveryObject()
+    {
+        var field = Host.Add("GameField", null);
+        var repos = Host.Add("repos", null, typeof(UIReposByField));
+        var heard = new List<ScreenOrient>();
+        Action<ScreenOrient> listener = heard.Add;
+        ScreenOrientationsController.OnChangeOrientation += listener;
+        Engine.Step(0.1f);
+        field.transform.position = new Vector3(3, 4, 0);
+        Screen.width = 1280;
+        Screen.height = 720;
+        Engine.Step(0.1f);
+        ScreenOrientationsController.OnChangeOrientation -= listener;
+        Assert.Equal(new List<ScreenOrient> { ScreenOrient.Landscape }, heard);
+        Assert.False(ScreenOrientationsController.isPortrait);
+        Assert.Equal(new Vector3(3, 4, 0), repos.transform.position);
+    }
+
+    [Fact]
     public void LocalizedTextsFollowALanguageChange()
     {
         var text = Make<Text>(t => t.text = "full", typeof(UILocalize));
