@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Lives across scenes and moves the game between them; loads the save, keeps lives coming back
-/// and level time counting, writes the save at the end of a frame that changed it.
+/// Lives across scenes and moves the game between them; loads the save, keeps lives coming back,
+/// writes the save at the end of a frame that changed it.
 /// </summary>
 public class GameController : MonoBehaviour
 {
@@ -33,7 +33,6 @@ public class GameController : MonoBehaviour
     void Update()
     {
         GameSave.inst.UpdateLife();
-        if (IsGameScene) GameStatistic.inst.SendVar(StatID.LevelTime.ToString(), Time.deltaTime);
         PanelManager.Update();
     }
 

@@ -98,7 +98,6 @@ public class Level : MonoBehaviour
     public bool TryAddSteps()
     {
         if (!GameSave.inst.TrySpendPrem(Params.inst.priceSteps)) return false;
-        GameStatistic.SendVar(StatID.MoneyUsed, Params.inst.priceSteps);
         stepsReq.needVal += Params.inst.stepsAddOfBuy;
         stepsReq.Refresh();
         buyStepsCount++;
