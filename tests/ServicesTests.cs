@@ -156,6 +156,54 @@ public class ServicesTests
     }
 
     [Fact]
+    public void StartElementsPopUpInTurnAndThePivotKeepsChildrenInPlace()
+    {
+        var panel = Host.Add<UIConfirmPanel>("panel", null);
+        var elems = new[] { Host.Add("a", panel.transform), Host.Add("b", panel.transform), Host.Add("off", panel.transform) };
+        elems[2].SetActive(false);
+        panel.Show();
+        panel.ResetStartElems(elems);
+        Assert.Equal(Vector3.zero, elems[1].transform.localScale);
+        Assert.Equal(0.9f, panel.ShowStartElements(elems, 0.5f, "button_draw"), 3);
+        Engine.Run(1f);
+        Assert.Equal(Vector3.one, elems[0].transform.localScale);
+        Assert.Equal(Vector3.one, elems[1].transform.localScale);
+        Assert.Equal(2, AudioSource.log.FindAll(n => n == "button_draw").Count);
+
+        elems[0].transform.position = new Vector3(1, 1, 0);
+        panel.SetPivot(new Vector3(2, 0, 0));
+        Assert.Equal(new Vector3(2, 0, 0), panel.transform.position);
+        Assert.Equal(new Vector3(1, 1, 0), elems[0].transform.position);
+        panel.ResetPivot();
+        Assert.Equal(Vector3.zero, panel.transform.position);
+        Assert.Equal(new Vector3(1, 1, 0), elems[0].transform.position);
+    }
+
+    class ResetCounter : MonoBehaviour
+    {
+        public int resets;
+        void Reset() { resets++; }
+    }
+
+    [Fact]
+    public void SpawnerHandsBackReleasedObjectsReset()
+    {
+        var spawner = Host.Add("Spawner", null, typeof(Assets), typeof(Spawner));
+        spawner.GetComponent<Assets>().items.Add(Engine.CreatePrefab("Jewel0", typeof(ResetCounter)));
+        var parent = Host.Add("GameField", null).transform;
+        var a = Spawner.Instantiate("Jewel0", parent);
+        Assert.Equal(parent, a.transform.parent);
+        Spawner.Release(a);
+        Assert.False(a.activeSelf);
+        var b = Spawner.Instantiate("Jewel0", parent);
+        Assert.Same(a, b);
+        Assert.True(b.activeInHierarchy);
+        Assert.Equal(parent, b.transform.parent);
+        Assert.Equal(1, b.GetComponent<ResetCounter>().resets);
+        Assert.Null(Spawner.Instantiate("Jewel9", parent));
+    }
+
+    [Fact]
     public void LocalizedTextsFollowALanguageChange()
     {
         var text = Make<Text>(t => t.text = "full", typeof(UILocalize));
