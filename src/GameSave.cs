@@ -57,7 +57,6 @@ public class GameSave
         if (!_dirty) return;
         var lines = PlayerData.GetAllData().Select(p => p.Key + "\t" + p.Value.ToString("R", CultureInfo.InvariantCulture))
             .Concat(_strings.Select(p => "$" + p.Key + "\t" + p.Value));
-        Directory.CreateDirectory(Application.persistentDataPath);
         File.WriteAllLines(path, lines);
         _dirty = false;
     }
