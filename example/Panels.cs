@@ -98,6 +98,7 @@ public static partial class Host
         rp.pimp = (RectTransform)Add<Image>("pimp", r).transform;
         rp.pimpMoveCurve = rp.pimpDethZoneCurve = new AnimationCurve();
         rp.closeBtn = Btn("close", r, rp.Hide);
+        Btn("roulette", map, rp.ShowQueue);
 
         // the tasks, a row template under the list, the map's tasks button with its notice
         var tp = Panel<UIGameTaskPanel>("UIGameTaskPanel", map, "tasks");
@@ -132,7 +133,7 @@ public static partial class Host
         ub.icon = Add<Image>("icon", ub.transform);
         Btn("ok", ub.transform, ub.Hide);
 
-        // settings, with the social sign-in and the ways to write to us
+        // settings, with the social sign-in and the ways to write to us; the map's buttons open them
         var sp = Panel<UISettingsPanel>("UISettingsPanel", map, "settings");
         var s = sp.transform;
         sp.musicToggle = Tog("music", s, sp.ToggleMusic);
@@ -143,10 +144,12 @@ public static partial class Host
         SocialState(s, sp.OnClickLogin, sp.OnClickLogout);
         Add("userName", s, typeof(RectTransform), typeof(Text), typeof(UITextUserName));
         Btn("close", s, sp.Hide);
+        Btn("settings", map, sp.ShowQueue);
 
         var so = Panel<UISocialPanel>("UISocialPanel", map, "social");
         SocialState(so.transform, () => SocialManager.inst.Login(), () => SocialManager.inst.Logout());
         Btn("close", so.transform, so.Hide);
+        Btn("social", map, so.ShowQueue);
 
         var fp = Panel<UIFeedbackPanel>("UIFeedbackPanel", map, "feedback");
         fp.input = Add<InputField>("input", fp.transform);
@@ -159,14 +162,14 @@ public static partial class Host
         }
         Btn("send", fp.transform, fp.Send);
         Btn("close", fp.transform, fp.Hide);
-        Btn("feedback", s, fp.ShowQueue);
+        Btn("feedback", s, fp.ShowSwap);
 
         var su = Panel<UISupportPanel>("UISupportPanel", map, "support");
         su.txtTile = Add<InputField>("title", su.transform);
         su.txtBody = Add<InputField>("body", su.transform);
         Btn("send", su.transform, su.Send);
         Btn("close", su.transform, su.Hide);
-        Btn("support", s, su.ShowQueue);
+        Btn("support", s, su.ShowSwap);
 
         var np = Panel<UIMsgIOSConfirmNotifPanel>("UIMsgIOSConfirmNotifPanel", map, "notif");
         Btn("ok", np.transform, np.Hide);

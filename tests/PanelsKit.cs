@@ -18,12 +18,12 @@ static class Kit
         Engine.Run(0.5f);
     }
 
-    public static T Open<T>(string name) where T : UIBasePanel
+    // The panel opened by the map's button (or the button under the panel in front).
+    public static T Open<T>(string button, Component from = null) where T : UIBasePanel
     {
-        var panel = (T)PanelManager.GetPanel(name);
-        panel.ShowQueue();
+        Click(from ?? MapUI.current, button);
         Engine.Run(0.5f);
-        return panel;
+        return UnityEngine.Object.FindObjectOfType<T>();
     }
 
     public static void Click(Component root, string path)

@@ -12,7 +12,7 @@ public class RouletteTests
     {
         Kit.OpenMap();
         PrizeManager.inst.listPrize.ForEach(p => p.chance = p.name == "rp_coins50" ? 1 : 0);
-        var rp = Kit.Open<UIRoulettePanel>("UIRoulettePanel");
+        var rp = Kit.Open<UIRoulettePanel>("roulette");
         Assert.False(Kit.Shown(rp, "spin"));
         Kit.Click(rp, "free_spin");
         Engine.Run(11);
@@ -43,7 +43,7 @@ public class RouletteTests
     public void TimerGivesTheFreeSpinBack()
     {
         Kit.OpenMap();
-        var rp = Kit.Open<UIRoulettePanel>("UIRoulettePanel");
+        var rp = Kit.Open<UIRoulettePanel>("roulette");
         Kit.Click(rp, "free_spin");
         Engine.Run(11);
         Kit.Click(rp, "take");
@@ -107,7 +107,7 @@ public class TaskTests
     public void TaskProgressAndClaimingItsReward()
     {
         Kit.OpenMap();
-        var tp = Kit.Open<UIGameTaskPanel>("UIGameTaskPanel");
+        var tp = Kit.Open<UIGameTaskPanel>("tasks");
         var rows = tp.Container.GetComponentsInChildren<UIGameTaskItem>();
         Assert.Equal(6, rows.Length);
         Assert.Equal("Complete level 1", Kit.Text(rows[0], "descr"));
@@ -141,7 +141,7 @@ public class SettingsTests
     public void TogglesPersist()
     {
         Kit.OpenMap();
-        var sp = Kit.Open<UISettingsPanel>("UISettingsPanel");
+        var sp = Kit.Open<UISettingsPanel>("settings");
         Assert.True(sp.musicToggle.isOn && sp.sfxToggle.isOn && !sp.fullscreenToggle.isOn);
         sp.musicToggle.isOn = false;
         sp.fullscreenToggle.isOn = true;
@@ -149,7 +149,7 @@ public class SettingsTests
         Assert.True(Screen.fullScreen);
 
         Kit.OpenMap(true);
-        sp = Kit.Open<UISettingsPanel>("UISettingsPanel");
+        sp = Kit.Open<UISettingsPanel>("settings");
         Assert.True(!sp.musicToggle.isOn && sp.sfxToggle.isOn && sp.fullscreenToggle.isOn);
     }
 
@@ -159,7 +159,7 @@ public class SettingsTests
         Kit.OpenMap();
         GameSave.inst.Debug_SetCurrLevel(4);
         GameSave.inst.AddPrem(100);
-        var sp = Kit.Open<UISettingsPanel>("UISettingsPanel");
+        var sp = Kit.Open<UISettingsPanel>("settings");
         Kit.Click(sp, "reset_save");
         Engine.Run(3);
         Assert.Equal(0, GameSave.inst.currentLevel);
@@ -171,7 +171,7 @@ public class SettingsTests
     public void LanguageChange()
     {
         Kit.OpenMap();
-        var sp = Kit.Open<UISettingsPanel>("UISettingsPanel");
+        var sp = Kit.Open<UISettingsPanel>("settings");
         Assert.Equal("Settings", Kit.Text(sp, "title"));
         Kit.Click(sp, "language");
         Assert.Equal("Настройки", Kit.Text(sp, "title"));
@@ -183,7 +183,7 @@ public class SettingsTests
     public void LoginAndLogout()
     {
         Kit.OpenMap();
-        var sp = Kit.Open<UISettingsPanel>("UISettingsPanel");
+        var sp = Kit.Open<UISettingsPanel>("settings");
         Assert.False(Kit.Shown(sp, "social/logout"));
         Kit.Click(sp, "social/login");
         Assert.Equal(System.Environment.UserName, Kit.Text(sp, "userName"));
@@ -200,7 +200,7 @@ public class FeedbackTests
     public void FeedbackSentAndFailingOffline()
     {
         Kit.OpenMap();
-        var fp = Kit.Open<UIFeedbackPanel>("UIFeedbackPanel");
+        var fp = Kit.Open<UIFeedbackPanel>("feedback", Kit.Open<UISettingsPanel>("settings"));
         Kit.Click(fp, "starBtn2");
         fp.input.text = "Nice";
         Kit.Click(fp, "send");
@@ -211,7 +211,7 @@ public class FeedbackTests
         Kit.Click(UIMsgPanel.inst, "ok");
 
         SweetHouseServer.inst.offline = true;
-        fp = Kit.Open<UIFeedbackPanel>("UIFeedbackPanel");
+        fp = Kit.Open<UIFeedbackPanel>("feedback", Kit.Open<UISettingsPanel>("settings"));
         Kit.Click(fp, "send");
         Engine.Run(14);
         Assert.True(UIWaitPanel.inst.visible);
