@@ -20,10 +20,12 @@ public class Level : MonoBehaviour
     public event Action OnCompleteAllReq;
 
     float _time;
+    Match3Logic _logic;
 
     void Awake()
     {
         current = this;
+        _logic = GetComponent<Match3Logic>();
         var data = LevelManager.inst.selectLevelData;
         index = data.index;
         levelMode = (Match3LevelMode)data.mode;
@@ -61,7 +63,7 @@ public class Level : MonoBehaviour
 
     void Update()
     {
-        if (GetComponent<Match3Logic>().isEnd) return;
+        if (_logic.isEnd) return;
         _time += Time.deltaTime;
         for (; _time >= 1; _time--)
             GameStatistic.SendVar(StatID.LevelTime, 1);
@@ -70,7 +72,7 @@ public class Level : MonoBehaviour
     void OnDestroy()
     {
         // Leaving after the first move without a result counts as a failed try.
-        if (!GetComponent<Match3Logic>().isEnd && stepsReq.val > 0)
+        if (!_logic.isEnd && stepsReq.val > 0)
             GameSave.inst.FailLevel(index, (int)GameStatistic.inst.GetStatValue("t_money_used"));
         foreach (var req in requirements) req.Release();
         stepsReq.Release();
@@ -102,7 +104,7 @@ public class Level : MonoBehaviour
         stepsReq.needVal += Params.inst.stepsAddOfBuy;
         stepsReq.Refresh();
         buyStepsCount++;
-        GetComponent<Match3Logic>().ResumeGame();
+        _logic.ResumeGame();
         return true;
     }
 }

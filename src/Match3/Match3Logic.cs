@@ -16,7 +16,7 @@ namespace Match3 {
 
         public ActionEvent PreCompleteAllActionEvent = new ActionEvent();
         public ActionEvent CompleteAllActionEvent = new ActionEvent();
-        public Action<int> FallJewelEvent;
+        public Action<int> FallJewelEvent = itr => { };
 
         public event Action OnStepEvent;
         public event Action<int> MatchJewelEvent;
@@ -107,7 +107,7 @@ namespace Match3 {
                         jewel.Release();
                 }
                 field.SetLock(action.itr, false);
-                if(action is FallJewelsAction && FallJewelEvent != null)
+                if(action is FallJewelsAction)
                     FallJewelEvent(action.itr);
             }
         }
