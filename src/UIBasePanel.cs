@@ -84,7 +84,6 @@ public class UIBasePanel : MonoBehaviour
             return;
         }
         _animator.Play(state);
-        _animator.Update(0);
         StartCoroutine(WaitState(id, _animator.GetCurrentAnimatorStateInfo(0).length, onComplete));
     }
 
