@@ -1,21 +1,15 @@
 // Stand-in for the Unity engine (SceneManager, Scene, LoadSceneMode, AsyncOperation): not Unity's code; written from the game's callers.
 using UnityEngine.Events;
 
-namespace UnityEngine
-{
-    /// <summary>A scene load: progress reaches 0.9 the frame after the request and holds there while
-    /// allowSceneActivation is false; once allowed, the scene loads at the end of that frame and isDone is set.</summary>
-    public class AsyncOperation : YieldInstruction
-    {
+namespace UnityEngine {
+    public class AsyncOperation : YieldInstruction {
         internal string _scene;
         internal bool _sync;
         internal float _progress;
         internal bool _isDone;
         internal int _createdFrame;
 
-        internal AsyncOperation()
-        {
-        }
+        internal AsyncOperation() { }
 
         public float progress => _progress;
 
@@ -23,68 +17,48 @@ namespace UnityEngine
 
         public bool allowSceneActivation { get; set; } = true;
 
-        internal void Finish()
-        {
+        internal void Finish() {
             _progress = 1f;
             _isDone = true;
         }
     }
 }
 
-namespace UnityEngine.SceneManagement
-{
-    public enum LoadSceneMode
-    {
+namespace UnityEngine.SceneManagement {
+    public enum LoadSceneMode {
         Single = 0,
         Additive = 1
     }
 
-    public struct Scene
-    {
+    public struct Scene {
         internal readonly int _handle;
         readonly string _name;
 
-        internal Scene(string name, int handle)
-        {
+        internal Scene(string name, int handle) {
             _name = name;
             _handle = handle;
         }
 
         public string name => _name;
 
-        /// <summary>The scene's root objects (not DontDestroyOnLoad ones).</summary>
-        public GameObject[] GetRootGameObjects()
-        {
-            return Engine.RootsOf(_handle);
-        }
+        public GameObject[] GetRootGameObjects() => Engine.RootsOf(_handle);
     }
 
-    /// <summary>Loads the scenes the host registered with Engine.RegisterScene: at the end of the current frame
-    /// (at once outside a frame) the old scene's roots are destroyed, except DontDestroyOnLoad ones, the
-    /// builder runs, then sceneLoaded is raised.</summary>
-    public static class SceneManager
-    {
+    public static class SceneManager {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-        public static Scene GetActiveScene()
-        {
-            return Engine.activeScene;
-        }
+        public static Scene GetActiveScene() => Engine.activeScene;
 
-        public static void LoadScene(string sceneName)
-        {
-            if (!Engine.HasScene(sceneName))
-            {
+        public static void LoadScene(string sceneName) {
+            if (!Engine.HasScene(sceneName)) {
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded: no builder registered with Engine.RegisterScene.");
                 return;
             }
             Engine.RequestLoad(new AsyncOperation { _scene = sceneName, _sync = true });
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            if (!Engine.HasScene(sceneName))
-            {
+        public static AsyncOperation LoadSceneAsync(string sceneName) {
+            if (!Engine.HasScene(sceneName)) {
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded: no builder registered with Engine.RegisterScene.");
                 return null;
             }
@@ -93,14 +67,8 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        internal static void RaiseSceneLoaded(Scene scene, LoadSceneMode mode)
-        {
-            sceneLoaded?.Invoke(scene, mode);
-        }
+        internal static void RaiseSceneLoaded(Scene scene, LoadSceneMode mode) => sceneLoaded?.Invoke(scene, mode);
 
-        internal static void ResetState()
-        {
-            sceneLoaded = null;
-        }
+        internal static void ResetState() => sceneLoaded = null;
     }
 }
