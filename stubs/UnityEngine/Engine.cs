@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using UnityEngine.SceneManagement;
@@ -20,58 +21,59 @@ public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 public sealed class Coroutine : YieldInstruction {
     internal MonoBehaviour _owner;
-    internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
-    internal bool _done;
-    internal bool _running;
+    internal readonly Stack<IEnumerator> _stack = new();
+    internal bool _done, _running;
     internal Engine.Wait _wait;
     internal double _resumeAt;
     internal object _waitFor;
-    internal int _yieldFrame;
-    internal int _serial;
+    internal int _yieldFrame, _serial;
 
     internal Coroutine() { }
 }
 
+// A scene load: progress reaches 0.9 the frame after the request and holds there while allowSceneActivation is false;
+// once allowed, the scene loads at the end of that frame and isDone is set.
+public class AsyncOperation : YieldInstruction {
+    internal string _scene;
+    internal bool _sync;
+    internal int _createdFrame;
+
+    internal AsyncOperation() { }
+
+    public float progress { get; internal set; }
+    public bool isDone { get; private set; }
+    public bool allowSceneActivation { get; set; } = true;
+
+    internal void Finish() {
+        progress = 1f;
+        isDone = true;
+    }
+}
+
+// Host side: what Unity's player loop does; the example program and the tests drive it, the game's scripts never call it.
 public static class Engine {
-    internal enum Wait {
-        Frame,
-        Seconds,
-        EndOfFrame,
-        Coroutine,
-        Async
-    }
-
-    sealed class InvokeEntry {
-        public MonoBehaviour target;
-        public MethodInfo method;
-        public double due;
-    }
-
-    sealed class DestroyEntry {
-        public Object obj;
-        public double due;
-    }
+    internal enum Wait { Frame, Seconds, EndOfFrame, Coroutine, Async }
 
     internal const int DontDestroyHandle = -1;
 
-    internal static readonly List<GameObject> objects = new List<GameObject>();
-    internal static readonly List<Component> components = new List<Component>();
-    static readonly List<Coroutine> coroutines = new List<Coroutine>();
-    static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
-    static readonly List<DestroyEntry> destroys = new List<DestroyEntry>();
-    static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-    internal static readonly List<AsyncOperation> sceneOps = new List<AsyncOperation>();
-    internal static Scene activeScene = new Scene("Untitled", 0);
+    internal static readonly List<GameObject> objects = new();
+    internal static readonly List<Component> components = new();
+    static readonly List<Coroutine> coroutines = new();
+    static readonly List<(MonoBehaviour target, MethodInfo method, double due)> invokes = new();
+    static readonly List<(Object obj, double due)> destroys = new();
+    static readonly Dictionary<string, Action> scenes = new();
+    static readonly List<AsyncOperation> sceneOps = new();
+    internal static Scene activeScene = new("Untitled", 0);
     static int sceneCounter;
-    static bool inFrame;
-    static bool loadingScene;
+    static bool inFrame, loadingScene;
 
+    // Host side: when true, an exception thrown by a script callback is rethrown out of the engine (after being
+    // logged and recorded); when false it is logged and the frame goes on, as in Unity.
     public static bool throwExceptions;
-
-    public static readonly List<Exception> exceptions = new List<Exception>();
-
+    public static readonly List<Exception> exceptions = new();
     public static bool isInFrame => inFrame;
 
+    // Destroys every object without callbacks and resets all engine state.
     public static void Reset() {
         foreach (GameObject go in objects) go._destroyed = true;
         foreach (Component c in components) c._destroyed = true;
@@ -83,65 +85,79 @@ public static class Engine {
         destroys.Clear();
         scenes.Clear();
         sceneOps.Clear();
-        activeScene = new Scene("Untitled", ++sceneCounter);
-        inFrame = false;
-        loadingScene = false;
+        activeScene = new("Untitled", ++sceneCounter);
+        inFrame = loadingScene = false;
         exceptions.Clear();
         Time.ResetState();
         Random.ResetState();
         Input.ResetState();
         Screen.ResetState();
         Camera.main = null;
-        Resources.ResetState();
-        Application.ResetState();
+        Resources.registered.Clear();
+        Application.isQuitRequested = false;
         AudioSource.log.Clear();
         Debug.errors.Clear();
         SceneManager.ResetState();
     }
 
+    // The builder SceneManager.LoadScene(name) runs to create the scene's objects.
     public static void RegisterScene(string name, Action build) => scenes[name] = build;
 
-    public static GameObject CreatePrefab(string name, params Type[] components) {
-        var types = components ?? Type.EmptyTypes;
-        var go = new GameObject(name, Array.IndexOf(types, typeof(RectTransform)) >= 0, true);
-        go._isPrefab = true;
-        foreach (Type t in types) if (t != typeof(Transform) && t != typeof(RectTransform)) go.AddComponent(t);
-        return go;
-    }
+    // An inert template object: never active in the scene, never found, not unloaded with scenes; its clones are active.
+    public static GameObject CreatePrefab(string name, params Type[] components) => new(name, components, true);
 
+    // Turns an existing object into an inert prefab (it becomes a root; its live components get OnDisable).
     public static void MarkPrefab(GameObject go) {
         go.transform.SetParent(null, false);
         go._isPrefab = true;
         RefreshTree(go);
     }
 
+    // One frame: time advances by dt (scaled, clamped at maximumDeltaTime), then Start, Update, coroutines, Invokes,
+    // Animators, LateUpdate, end-of-frame coroutines, destroys, scene loads.
     public static void Step(float dt) {
         if (inFrame) throw new InvalidOperationException("Engine.Step called from inside a frame.");
         inFrame = true;
         try {
             Time.Advance(dt);
             Input.BeginFrame();
-            RunStarts();
+            Each<MonoBehaviour>(mb => mb._live && !mb._started && !mb._destroyed, mb => {
+                mb._started = true;
+                if (Call(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine);
+            });
             RunMessage("Update");
             RunCoroutines(false);
-            RunInvokes();
-            RunAnimators();
+            foreach (var e in TakeDue(invokes, e => e.due <= Time._time + 1e-9).OrderBy(e => e.due))
+                if (!e.target._destroyed) Invoke(e.method, e.target, null);
+            Each<Animator>(a => a._live, a => a.Update(Time.deltaTime));
             RunMessage("LateUpdate");
             RunCoroutines(true);
             RunDestroys();
-            RunSceneLoads();
+            foreach (AsyncOperation op in sceneOps.ToArray()) {
+                if (!op._sync) {
+                    if (Time.frameCount <= op._createdFrame) continue;
+                    if (op.progress < 0.9f) op.progress = 0.9f;
+                    if (!op.allowSceneActivation) continue;
+                }
+                sceneOps.Remove(op);
+                Load(op);
+            }
         } finally {
             inFrame = false;
             Input.EndFrame();
-            Compact();
+            objects.RemoveAll(o => o._destroyed);
+            components.RemoveAll(c => c._destroyed);
+            coroutines.RemoveAll(c => c._done);
         }
     }
 
+    // Steps until that much unscaled time has passed or Application.Quit was called.
     public static void Run(float seconds, float dt = 1f / 30f) {
         double end = Time._unscaledTime + seconds;
         while (!Application.isQuitRequested && Time._unscaledTime < end - 1e-6) Step(dt);
     }
 
+    // Steps until condition is true (checked before each step); false if maxSeconds passed or Application.Quit was called first.
     public static bool RunUntil(Func<bool> condition, float maxSeconds, float dt = 1f / 30f) {
         double end = Time._unscaledTime + maxSeconds;
         while (true) {
@@ -152,7 +168,8 @@ public static class Engine {
     }
 
     internal static Component CreateComponent(Type type, GameObject go) {
-        if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract) throw new ArgumentException("AddComponent: " + type + " is not a component type.");
+        if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract)
+            throw new ArgumentException("AddComponent: " + type + " is not a component type.");
         var c = (Component)Activator.CreateInstance(type, true);
         c._go = go;
         go._components.Add(c);
@@ -162,16 +179,8 @@ public static class Engine {
 
     internal static RectTransform ReplaceWithRectTransform(GameObject go) {
         Transform old = go._transform;
-        var rt = new RectTransform();
-        rt._go = go;
-        rt._localPosition = old._localPosition;
-        rt._localEuler = old._localEuler;
-        rt._localScale = old._localScale;
-        rt._parent = old._parent;
-        if ((object)old._parent != null) {
-            int i = old._parent._children.IndexOf(old);
-            old._parent._children[i] = rt;
-        }
+        var rt = new RectTransform { _go = go, _localPosition = old._localPosition, _localEuler = old._localEuler, _localScale = old._localScale, _parent = old._parent };
+        if (old._parent is not null) old._parent._children[old._parent._children.IndexOf(old)] = rt;
         foreach (Transform child in old._children) {
             child._parent = rt;
             rt._children.Add(child);
@@ -184,14 +193,12 @@ public static class Engine {
         return rt;
     }
 
+    // Brings a component's Awake/OnEnable/OnDisable in line with its object's state.
     internal static void Refresh(Component c) {
-        if (c._destroyed || (object)c._go == null) return;
+        if (c._destroyed || c._go is null) return;
         GameObject go = c._go;
         if (!go.activeInHierarchy) {
-            if (c._live) {
-                c._live = false;
-                Call(c, "OnDisable");
-            }
+            SetLive(c, false);
             if (c is MonoBehaviour mb) StopCoroutines(mb);
             return;
         }
@@ -200,30 +207,27 @@ public static class Engine {
             Call(c, "Awake");
             if (c._destroyed || !go.activeInHierarchy) return;
         }
-        bool want = !(c is Behaviour b) || b.enabled;
-        if (want && !c._live) {
-            c._live = true;
-            Call(c, "OnEnable");
-        } else if (!want && c._live) {
-            c._live = false;
-            Call(c, "OnDisable");
-        }
+        SetLive(c, !(c is Behaviour b) || b.enabled);
+    }
+
+    static void SetLive(Component c, bool live) {
+        if (c._live == live) return;
+        c._live = live;
+        Call(c, live ? "OnEnable" : "OnDisable");
     }
 
     internal static void RefreshTree(GameObject root) {
-        var tree = new List<GameObject>();
-        root.CollectTree(tree);
-        foreach (GameObject go in tree) {
-            if (go._destroyed) continue;
-            foreach (Component c in go._components.ToArray()) Refresh(c);
-        }
+        foreach (GameObject go in root.Tree()) if (!go._destroyed) foreach (Component c in go._components.ToArray()) Refresh(c);
     }
 
     internal static object Call(Component c, string methodName) {
         MethodInfo m = Reflect.Find0(c.GetType(), methodName);
-        if (m == null) return null;
+        return m == null ? null : Invoke(m, c, null);
+    }
+
+    static object Invoke(MethodInfo m, object target, object[] args) {
         try {
-            return m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, null, null);
+            return m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
         } catch (Exception ex) {
             Report(ex);
             return null;
@@ -236,54 +240,36 @@ public static class Engine {
         if (throwExceptions) ExceptionDispatchInfo.Capture(ex).Throw();
     }
 
-    static void RunStarts() {
-        var pending = new List<MonoBehaviour>();
-        foreach (Component c in components) if (c is MonoBehaviour mb && mb._live && !mb._started && !mb._destroyed) pending.Add(mb);
-        foreach (MonoBehaviour mb in pending) {
-            if (mb._live && !mb._started && !mb._destroyed) {
-                mb._started = true;
-                if (Call(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine);
-            }
-        }
+    // Runs on a snapshot of the matching components those still live when their turn comes.
+    static void Each<T>(Func<T, bool> pick, Action<T> run) where T : Component {
+        foreach (T c in components.OfType<T>().Where(pick).ToList()) if (c._live && !c._destroyed) run(c);
     }
 
-    static void RunMessage(string methodName) {
-        var targets = new List<MonoBehaviour>();
-        foreach (Component c in components) if (c is MonoBehaviour mb && mb._started && mb._live && Reflect.Find0(mb.GetType(), methodName) != null) targets.Add(mb);
-        foreach (MonoBehaviour mb in targets) if (mb._live && !mb._destroyed) Call(mb, methodName);
-    }
+    static void RunMessage(string methodName) => Each<MonoBehaviour>(mb => mb._started && mb._live && Reflect.Find0(mb.GetType(), methodName) != null, mb => Call(mb, methodName));
 
-    static void RunAnimators() {
-        var targets = new List<Animator>();
-        foreach (Component c in components) if (c is Animator a && a._live) targets.Add(a);
-        foreach (Animator a in targets) if (a._live && !a._destroyed) a.Update(Time.deltaTime);
-    }
-
-    static void Compact() {
-        objects.RemoveAll(o => o._destroyed);
-        components.RemoveAll(c => c._destroyed);
-        coroutines.RemoveAll(c => c._done);
+    static List<T> TakeDue<T>(List<T> list, Predicate<T> due) {
+        var taken = list.FindAll(due);
+        list.RemoveAll(due);
+        return taken;
     }
 
     internal static void ScheduleDestroy(Object obj, float t) {
-        if ((object)obj == null || obj._destroyed) return;
-        destroys.Add(new DestroyEntry { obj = obj, due = Time._time + Math.Max(0f, t) });
+        if (obj is not null && !obj._destroyed) destroys.Add((obj, Time._time + Math.Max(0f, t)));
     }
 
     static void RunDestroys() {
         for (int pass = 0; pass < 100; pass++) {
-            var due = destroys.FindAll(d => d.due <= Time._time);
+            var due = TakeDue(destroys, d => d.due <= Time._time);
             if (due.Count == 0) return;
-            destroys.RemoveAll(d => d.due <= Time._time);
-            foreach (DestroyEntry d in due) DestroyNow(d.obj);
+            foreach (var d in due) DestroyNow(d.obj);
         }
     }
 
+    // OnDisable then OnDestroy on everything under a GameObject, or on one component.
     internal static void DestroyNow(Object obj) {
-        if ((object)obj == null || obj._destroyed) return;
+        if (obj is null || obj._destroyed) return;
         if (obj is GameObject go) {
-            var tree = new List<GameObject>();
-            go.CollectTree(tree);
+            var tree = go.Tree();
             foreach (GameObject g in tree) g._destroying = true;
             foreach (GameObject g in tree) foreach (Component c in g._components.ToArray()) Disable(c);
             foreach (GameObject g in tree) foreach (Component c in g._components.ToArray()) if (c._awoken && !c._destroyed) Call(c, "OnDestroy");
@@ -291,11 +277,8 @@ public static class Engine {
                 g._destroyed = true;
                 foreach (Component c in g._components) c._destroyed = true;
             }
-            Transform p = go._transform._parent;
-            if ((object)p != null) p._children.Remove(go._transform);
-            return;
-        }
-        if (obj is Component comp) {
+            go._transform._parent?._children.Remove(go._transform);
+        } else if (obj is Component comp) {
             if (comp is Transform) {
                 Debug.LogError("Destroying a Transform is not allowed; destroy its GameObject instead.");
                 return;
@@ -304,19 +287,14 @@ public static class Engine {
             if (comp._awoken) Call(comp, "OnDestroy");
             comp._destroyed = true;
             comp._go?._components.Remove(comp);
-            return;
-        }
-        obj._destroyed = true;
+        } else obj._destroyed = true;
     }
 
     static void Disable(Component c) {
-        if (c._live) {
-            c._live = false;
-            Call(c, "OnDisable");
-        }
+        SetLive(c, false);
         if (c is MonoBehaviour mb) {
             StopCoroutines(mb);
-            CancelInvokes(mb);
+            invokes.RemoveAll(e => ReferenceEquals(e.target, mb));
         }
     }
 
@@ -340,6 +318,7 @@ public static class Engine {
         foreach (Coroutine co in coroutines) if (ReferenceEquals(co._owner, owner)) co._done = true;
     }
 
+    // Runs a coroutine until it yields something to wait for, or ends.
     static void Advance(Coroutine co) {
         co._running = true;
         try {
@@ -370,16 +349,10 @@ public static class Engine {
                     co._stack.Push(nested);
                     continue;
                 }
-                if (y is Coroutine other) {
-                    if (other._done) continue;
-                    co._wait = Wait.Coroutine;
-                    co._waitFor = other;
-                    return;
-                }
-                if (y is AsyncOperation op) {
-                    if (op.isDone) continue;
-                    co._wait = Wait.Async;
-                    co._waitFor = op;
+                if (y is Coroutine || y is AsyncOperation) {
+                    if (y is Coroutine { _done: true } || y is AsyncOperation { isDone: true }) continue;
+                    co._wait = y is Coroutine ? Wait.Coroutine : Wait.Async;
+                    co._waitFor = y;
                     return;
                 }
                 if (y is WaitForSeconds w) {
@@ -396,194 +369,107 @@ public static class Engine {
     }
 
     static void RunCoroutines(bool endOfFrame) {
-        var snapshot = new List<(Coroutine co, int serial)>();
-        foreach (Coroutine co in coroutines) if (!co._done) snapshot.Add((co, co._serial));
-        foreach (var (co, serial) in snapshot) {
+        foreach (var (co, serial) in coroutines.Where(c => !c._done).Select(c => (c, c._serial)).ToList()) {
             if (co._done || co._running || co._serial != serial) continue;
             MonoBehaviour owner = co._owner;
             if (owner._destroyed || !owner._go.activeInHierarchy) {
                 co._done = true;
                 continue;
             }
-            bool ready;
-            if (endOfFrame) {
-                ready = co._wait == Wait.EndOfFrame;
-            } else {
-                switch (co._wait) {
-                    case Wait.Frame:
-                        ready = co._yieldFrame < Time.frameCount;
-                        break;
-                    case Wait.Seconds:
-                        ready = co._yieldFrame < Time.frameCount && Time._time >= co._resumeAt - 1e-9;
-                        break;
-                    case Wait.Coroutine:
-                        ready = ((Coroutine)co._waitFor)._done;
-                        break;
-                    case Wait.Async:
-                        ready = ((AsyncOperation)co._waitFor).isDone;
-                        break;
-                    default:
-                        ready = false;
-                        break;
-                }
-            }
+            bool ready = endOfFrame ? co._wait == Wait.EndOfFrame : co._wait switch {
+                Wait.Frame => co._yieldFrame < Time.frameCount,
+                Wait.Seconds => co._yieldFrame < Time.frameCount && Time._time >= co._resumeAt - 1e-9,
+                Wait.Coroutine => ((Coroutine)co._waitFor)._done,
+                Wait.Async => ((AsyncOperation)co._waitFor).isDone,
+                _ => false
+            };
             if (ready) Advance(co);
         }
     }
 
     internal static void AddInvoke(MonoBehaviour target, string methodName, float time) {
         MethodInfo m = Reflect.Find0(target.GetType(), methodName);
-        if (m == null) {
-            Debug.LogError("Trying to Invoke method: " + target.GetType().Name + "." + methodName + " couldn't be called.");
-            return;
-        }
-        invokes.Add(new InvokeEntry { target = target, method = m, due = Time._time + time });
+        if (m == null) Debug.LogError("Trying to Invoke method: " + target.GetType().Name + "." + methodName + " couldn't be called.");
+        else invokes.Add((target, m, Time._time + time));
     }
 
-    internal static void CancelInvokes(MonoBehaviour target) => invokes.RemoveAll(e => ReferenceEquals(e.target, target));
-
-    static void RunInvokes() {
-        var due = invokes.FindAll(e => e.due <= Time._time + 1e-9);
-        if (due.Count == 0) return;
-        invokes.RemoveAll(e => e.due <= Time._time + 1e-9);
-        due.Sort((a, b) => a.due.CompareTo(b.due));
-        foreach (InvokeEntry e in due) {
-            if (e.target._destroyed) continue;
-            try {
-                e.method.Invoke(e.target, BindingFlags.DoNotWrapExceptions, null, null, null);
-            } catch (Exception ex) {
-                Report(ex);
-            }
-        }
-    }
-
-    internal static void SendMessage(GameObject go, string methodName, object value, SendMessageOptions options,
-        bool broadcast) {
-        var targets = new List<GameObject>();
-        if (broadcast) {
-            go.CollectTree(targets);
-        } else targets.Add(go);
+    internal static void SendMessage(GameObject go, string methodName, object value, SendMessageOptions options) {
         bool received = false;
-        foreach (GameObject g in targets) {
-            if (!g.activeInHierarchy) continue;
-            foreach (Component c in g._components.ToArray()) {
-                if (!(c is MonoBehaviour) || c._destroyed) continue;
+        if (go.activeInHierarchy) {
+            foreach (Component c in go._components.ToArray()) {
+                if (c is not MonoBehaviour || c._destroyed) continue;
                 MethodInfo m = Reflect.FindMessage(c.GetType(), methodName, value);
                 if (m == null) continue;
                 received = true;
-                object[] args = null;
-                if (m.GetParameters().Length == 1) {
-                    Type pt = m.GetParameters()[0].ParameterType;
-                    args = new[] { value ?? (pt.IsValueType ? Activator.CreateInstance(pt) : null) };
-                }
-                try {
-                    m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null);
-                } catch (Exception ex) {
-                    Report(ex);
-                }
+                ParameterInfo[] ps = m.GetParameters();
+                Type pt = ps.Length == 1 ? ps[0].ParameterType : null;
+                Invoke(m, c, pt == null ? null : new[] { value ?? (pt.IsValueType ? Activator.CreateInstance(pt) : null) });
             }
         }
-        if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver on '" + go.name + "'.");
+        if (!received && options == SendMessageOptions.RequireReceiver)
+            Debug.LogError("SendMessage " + methodName + " has no receiver on '" + go.name + "'.");
     }
 
-    internal static bool HasScene(string name) => name != null && scenes.ContainsKey(name);
+    internal static bool HasScene(string name) {
+        if (name != null && scenes.ContainsKey(name)) return true;
+        Debug.LogError("Scene '" + name + "' couldn't be loaded: no builder registered with Engine.RegisterScene.");
+        return false;
+    }
 
     internal static void RequestLoad(AsyncOperation op) {
         op._createdFrame = Time.frameCount;
-        if (op._sync && !inFrame && !loadingScene) {
-            DoLoad(op._scene);
-            op.Finish();
-            return;
-        }
-        sceneOps.Add(op);
+        if (op._sync && !inFrame && !loadingScene) Load(op);
+        else sceneOps.Add(op);
     }
 
-    static void RunSceneLoads() {
-        foreach (AsyncOperation op in sceneOps.ToArray()) {
-            if (op._sync) {
-                sceneOps.Remove(op);
-                DoLoad(op._scene);
-                op.Finish();
-                continue;
-            }
-            if (Time.frameCount <= op._createdFrame) continue;
-            if (op._progress < 0.9f) op._progress = 0.9f;
-            if (op.allowSceneActivation) {
-                sceneOps.Remove(op);
-                DoLoad(op._scene);
-                op.Finish();
+    static void Load(AsyncOperation op) {
+        if (HasScene(op._scene)) {
+            loadingScene = true;
+            try {
+                foreach (GameObject go in objects.ToArray())
+                    if (!go._destroyed && go._transform._parent is null && !go._isPrefab && go._sceneHandle != DontDestroyHandle) DestroyNow(go);
+                activeScene = new(op._scene, ++sceneCounter);
+                scenes[op._scene]?.Invoke();
+                SceneManager.RaiseSceneLoaded(activeScene);
+                RunDestroys();
+            } finally {
+                loadingScene = false;
             }
         }
-    }
-
-    static void DoLoad(string name) {
-        if (!scenes.TryGetValue(name, out Action build)) {
-            Debug.LogError("Scene '" + name + "' couldn't be loaded: no builder registered with Engine.RegisterScene.");
-            return;
-        }
-        loadingScene = true;
-        try {
-            foreach (GameObject go in objects.ToArray()) {
-                if (!go._destroyed && (object)go._transform._parent == null && !go._isPrefab
-                    && go._sceneHandle != DontDestroyHandle) {
-                    DestroyNow(go);
-                }
-            }
-            activeScene = new Scene(name, ++sceneCounter);
-            build?.Invoke();
-            SceneManager.RaiseSceneLoaded(activeScene, LoadSceneMode.Single);
-            RunDestroys();
-        } finally {
-            loadingScene = false;
-        }
-    }
-
-    internal static GameObject[] RootsOf(int handle) {
-        var roots = new List<GameObject>();
-        foreach (GameObject go in objects) if (!go._destroyed && (object)go._transform._parent == null && !go._isPrefab && go._sceneHandle == handle) roots.Add(go);
-        return roots.ToArray();
+        op.Finish();
     }
 }
 
-internal static class Reflect {
-    const BindingFlags Declared = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public
-        | BindingFlags.NonPublic;
+// Reflection lookups of engine messages, most-derived declaration first, any visibility.
+static class Reflect {
+    const BindingFlags Declared = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-    static readonly Dictionary<(Type, string), MethodInfo> zeroArg = new Dictionary<(Type, string), MethodInfo>();
-    static readonly Dictionary<(Type, string, Type), MethodInfo> messages = new Dictionary<(Type, string, Type), MethodInfo>();
+    static readonly Dictionary<(Type, string), MethodInfo> zeroArg = new();
+    static readonly Dictionary<(Type, string, Type), MethodInfo> messages = new();
 
     internal static MethodInfo Find0(Type type, string name) {
         if (zeroArg.TryGetValue((type, name), out MethodInfo found)) return found;
-        for (Type t = type; t != null && t != typeof(object); t = t.BaseType) {
+        for (Type t = type; t != null && t != typeof(object) && found == null; t = t.BaseType) {
             MethodInfo m = t.GetMethod(name, Declared, null, Type.EmptyTypes, null);
-            if (m != null && !m.IsGenericMethodDefinition) {
-                found = m;
-                break;
-            }
+            if (m != null && !m.IsGenericMethodDefinition) found = m;
         }
-        zeroArg[(type, name)] = found;
-        return found;
+        return zeroArg[(type, name)] = found;
     }
 
+    // A method by name taking no parameter or one parameter that accepts value.
     internal static MethodInfo FindMessage(Type type, string name, object value) {
         Type argType = value?.GetType();
         if (messages.TryGetValue((type, name, argType), out MethodInfo found)) return found;
         for (Type t = type; t != null && t != typeof(object) && found == null; t = t.BaseType) {
-            MethodInfo zero = null;
-            MethodInfo one = null;
+            MethodInfo zero = null, one = null;
             foreach (MethodInfo m in t.GetMethods(Declared)) {
                 if (m.Name != name || m.IsGenericMethodDefinition) continue;
                 ParameterInfo[] ps = m.GetParameters();
-                if (ps.Length == 0) {
-                    zero = zero ?? m;
-                } else if (ps.Length == 1 && one == null
-                    && (argType == null ? true : ps[0].ParameterType.IsAssignableFrom(argType))) {
-                    one = m;
-                }
+                if (ps.Length == 0) zero ??= m;
+                else if (ps.Length == 1 && one == null && (argType == null || ps[0].ParameterType.IsAssignableFrom(argType))) one = m;
             }
             found = argType != null ? one ?? zero : zero ?? one;
         }
-        messages[(type, name, argType)] = found;
-        return found;
+        return messages[(type, name, argType)] = found;
     }
 }

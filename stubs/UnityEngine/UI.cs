@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.UI components, holding state only): not Unity's code; written from the game's callers.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI;
@@ -21,38 +23,30 @@ public class Text : Graphic {
 }
 
 public class Image : Graphic {
-    [SerializeField] Sprite _sprite;
-    [SerializeField] float _fillAmount = 1f;
-
-    public Sprite sprite { get => _sprite; set => _sprite = value; }
-
-    public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
+    [field: SerializeField] public Sprite sprite { get; set; }
 }
 
 public class Selectable : UIBehaviour {
-    [SerializeField] bool _interactable = true;
-
-    public bool interactable { get => _interactable; set => _interactable = value; }
+    [field: SerializeField] public bool interactable { get; set; } = true;
 }
 
 public class Button : Selectable {
-    [SerializeField] UnityEvent _onClick = new UnityEvent();
+    [field: SerializeField] public UnityEvent onClick { get; set; } = new();
 
-    public UnityEvent onClick { get => _onClick; set => _onClick = value; }
-
+    // Host side: a player's click: raises onClick if the button is active and interactable.
     public bool Click() {
         if (!IsActive() || !interactable) return false;
-        _onClick.Invoke();
+        onClick.Invoke();
         return true;
     }
 }
 
+// Turning one on turns off the other toggles of its group; isOn raises onValueChanged only on a change.
 public class Toggle : Selectable {
     [SerializeField] bool _isOn;
     [SerializeField] ToggleGroup _group;
-    [SerializeField] UnityEvent<bool> _onValueChanged = new UnityEvent<bool>();
 
-    public UnityEvent<bool> onValueChanged { get => _onValueChanged; set => _onValueChanged = value; }
+    [field: SerializeField] public UnityEvent<bool> onValueChanged { get; set; } = new();
 
     public ToggleGroup group {
         get => _group;
@@ -68,43 +62,25 @@ public class Toggle : Selectable {
             if (_isOn == value) return;
             _isOn = value;
             if (value && _group) _group.TurnOthersOff(this);
-            _onValueChanged.Invoke(value);
+            onValueChanged.Invoke(value);
         }
     }
 }
 
 public class ToggleGroup : UIBehaviour {
-    [SerializeField] bool _allowSwitchOff;
+    IEnumerable<Toggle> On => Engine.components.OfType<Toggle>().Where(t => !t._destroyed && ReferenceEquals(t.group, this) && t.isOn);
 
-    public bool allowSwitchOff { get => _allowSwitchOff; set => _allowSwitchOff = value; }
-
-    public bool AnyTogglesOn() {
-        foreach (Component c in Engine.components) if (c is Toggle t && !t._destroyed && ReferenceEquals(t.group, this) && t.isOn && t.isActiveAndEnabled) return true;
-        return false;
-    }
+    public bool AnyTogglesOn() => On.Any(t => t.isActiveAndEnabled);
 
     internal void TurnOthersOff(Toggle on) {
-        var others = new System.Collections.Generic.List<Toggle>();
-        foreach (Component c in Engine.components) if (c is Toggle t && !ReferenceEquals(t, on) && !t._destroyed && ReferenceEquals(t.group, this) && t.isOn) others.Add(t);
-        foreach (Toggle t in others) t.isOn = false;
+        foreach (Toggle t in On.Where(t => !ReferenceEquals(t, on)).ToList()) t.isOn = false;
     }
 }
 
 public class Slider : Selectable {
-    [SerializeField] float _minValue;
-    [SerializeField] float _maxValue = 1f;
-    [SerializeField] float _value;
-    [SerializeField] UnityEvent<float> _onValueChanged = new UnityEvent<float>();
+    [SerializeField] float _maxValue = 1f, _value;
 
-    public UnityEvent<float> onValueChanged { get => _onValueChanged; set => _onValueChanged = value; }
-
-    public float minValue {
-        get => _minValue;
-        set {
-            _minValue = value;
-            this.value = _value;
-        }
-    }
+    [field: SerializeField] public UnityEvent<float> onValueChanged { get; set; } = new();
 
     public float maxValue {
         get => _maxValue;
@@ -114,13 +90,14 @@ public class Slider : Selectable {
         }
     }
 
+    // Clamped between 0 and maxValue; raises onValueChanged on a change.
     public float value {
         get => _value;
         set {
-            float v = Mathf.Clamp(value, Math.Min(_minValue, _maxValue), Math.Max(_minValue, _maxValue));
+            float v = Mathf.Clamp(value, Math.Min(0f, _maxValue), Math.Max(0f, _maxValue));
             if (v == _value) return;
             _value = v;
-            _onValueChanged.Invoke(v);
+            onValueChanged.Invoke(v);
         }
     }
 }
@@ -132,12 +109,9 @@ public class InputField : Selectable {
 }
 
 public class LayoutElement : UIBehaviour {
-    [SerializeField] float _minHeight = -1f;
-    [SerializeField] float _preferredHeight = -1f;
-
-    public float minHeight { get => _minHeight; set => _minHeight = value; }
-
-    public float preferredHeight { get => _preferredHeight; set => _preferredHeight = value; }
+    [field: SerializeField] public float minHeight { get; set; } = -1f;
+    [field: SerializeField] public float preferredHeight { get; set; } = -1f;
 }
 
+// No layout is computed.
 public class GridLayoutGroup : UIBehaviour { }
