@@ -1,10 +1,11 @@
+using System.IO;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
-/// The "Preloader" and "Map" scenes, and the overlay that carries the game between scenes.
+/// The "Preloader" and "Map" scenes.
 /// </summary>
 public static partial class Host
 {
@@ -18,7 +19,7 @@ public static partial class Host
     }
 
     // Sets a serialized field, private ones too, as the scene file would.
-    static void SetSerialized(object target, string field, object value)
+    static void SetField(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
     }
@@ -37,26 +38,12 @@ public static partial class Host
         return t;
     }
 
-    /// <summary>
-    /// The loading panel, the reward that flies to the map's coins and the start bonuses that fly
-    /// into the game: one set that lives across scenes.
-    /// </summary>
-    static void BuildOverlay()
+    // The start bonuses chosen on the map fly into the game: they live across scenes.
+    static void BuildMigrateBonuses()
     {
-        if (UILoadingPanel.inst) return;
-        var root = InactiveRoot("Overlay");
+        if (Object.FindObjectOfType<UIMigrateBonuses>()) return;
+        var root = InactiveRoot("MigrateBonuses");
         Object.DontDestroyOnLoad(root);
-
-        var loading = Part<UILoadingPanel>("LoadingPanel", root.transform);
-        var panel = Add("panel", loading.transform, typeof(RectTransform));
-        foreach (var side in new[] { "left", "right", "hint" }) Add(side, panel.transform, typeof(RectTransform));
-        SetSerialized(loading, "panel", panel);
-        SetSerialized(loading, "progressBar", Add<Slider>("progress", panel.transform));
-        loading.OnStartLoadScene = new UnityEvent();
-
-        var reward = Part<UIMigrateRewardPanel>("MigrateReward", root.transform);
-        reward.rewardText = AddText("count", Add("reward", reward.transform, typeof(RectTransform), typeof(Image)).transform);
-
         var bonuses = Part<UIMigrateBonuses>("MigrateBonuses", root.transform);
         foreach (var type in new[] { ItemManager.ItemType.Steps, ItemManager.ItemType.Firework, ItemManager.ItemType.Bomb })
         {
@@ -69,7 +56,6 @@ public static partial class Host
 
     static partial void BuildPreloader()
     {
-        BuildOverlay();
         var root = InactiveRoot("Canvas");
         var pre = Part<UIPreloader>("Preloader", root.transform);
         pre.Landscape = Add("Landscape", pre.transform, typeof(RectTransform));
@@ -83,8 +69,7 @@ public static partial class Host
 
     static partial void BuildMap()
     {
-        BuildOverlay();
-        Add("Main Camera", null, typeof(Camera)).transform.position = new Vector3(0, 0, -10);
+        BuildMigrateBonuses();
         var root = InactiveRoot("Canvas");
         var canvas = root.transform;
         var map = root.AddComponent<MapUI>();
@@ -174,13 +159,13 @@ public static partial class Host
         anim.AddState("hide", 0.25f);
         var stars = Add("stars", panel.transform, typeof(RectTransform));
         for (int i = 0; i < 3; i++) Add("star", stars.transform, typeof(RectTransform));
-        SetSerialized(panel, "stars", stars.transform);
-        SetSerialized(panel, "levelText", AddText("levelText", panel.transform, "level_num"));
+        SetField(panel, "stars", stars.transform);
+        SetField(panel, "levelText", AddText("levelText", panel.transform, "level_num"));
         var mode = Part<UIGameMode>("mode", panel.transform);
         mode.mods = new GameObject[(int)GameMode.Mix6];
         for (int i = 0; i < mode.mods.Length; i++) mode.mods[i] = Add("mode" + i, mode.transform, typeof(RectTransform));
-        SetSerialized(panel, "gameMode", mode);
-        SetSerialized(panel, "rewardCountText", AddText("count", Add("reward", panel.transform, typeof(RectTransform)).transform));
+        SetField(panel, "gameMode", mode);
+        SetField(panel, "rewardCountText", AddText("count", Add("reward", panel.transform, typeof(RectTransform)).transform));
 
         panel.bonuses = Add<RectTransform>("bonuses", panel.transform);
         var types = new[] { ItemManager.ItemType.Steps, ItemManager.ItemType.Firework, ItemManager.ItemType.Bomb };
@@ -193,11 +178,50 @@ public static partial class Host
             bonus.toggle.onValueChanged.AddListener(bonus.OnToggle);
             elems[i] = bonus.gameObject;
         }
-        SetSerialized(panel, "bonusesElems", elems);
+        SetField(panel, "bonusesElems", elems);
         panel.showElements = new[]
         {
             AddButton("play", panel.transform, panel.OnPlayClick).gameObject,
             AddButton("close", panel.transform, panel.OnCloseClick).gameObject
         };
+    }
+
+    static bool InScene(string name)
+    {
+        return SceneManager.GetActiveScene().name == name;
+    }
+
+    /// <summary>
+    /// The game's start as a player goes through it: the preloader, the start comics on the first
+    /// run, the map, level 1's start panel and Play; true once the level is loaded.
+    /// </summary>
+    public static bool StartFromPreloader(TextWriter o)
+    {
+        Setup();
+        SceneManager.LoadScene("Preloader");
+        Engine.Step(0.1f);
+        var pre = Object.FindObjectOfType<UIPreloader>();
+        if (!Engine.RunUntil(() => pre.playBtn.activeSelf, 10)) return false;
+        o.WriteLine("preloader: play");
+        pre.playBtn.GetComponent<Button>().Click();
+        Engine.Step(0.1f);
+        if (InScene("ComicsStart"))
+        {
+            // the comics end by going to the map
+            o.WriteLine("start comics");
+            GameController.GotoMap();
+        }
+        if (!Engine.RunUntil(() => InScene("Map") && UIPlayerPanel.current && UIPlayerPanel.current.visible, 10)) return false;
+        o.WriteLine("map: {0} levels, current level {1}, coins {2}, lives {3}", LevelManager.inst.countLevels, GameSave.inst.currentLevel + 1,
+            GameSave.inst.numPrem, GameSave.inst.numLife);
+
+        MapUI.current.levels.GetChild(0).GetComponentInChildren<Button>().Click();
+        var panel = UIStartLevelPanel.current;
+        if (!Engine.RunUntil(() => panel.visible, 2)) return false;
+        o.WriteLine("start panel: {0}", panel.transform.Find("levelText").GetComponent<Text>().text);
+        panel.showElements[0].GetComponent<Button>().Click();
+        if (!Engine.RunUntil(() => InScene("Game") && Level.current, 10)) return false;
+        o.WriteLine("game: level {0}", LevelManager.inst.selectLevel + 1);
+        return true;
     }
 }

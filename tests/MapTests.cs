@@ -7,7 +7,7 @@ using Xunit;
 
 public class MapTests
 {
-    // A new player's save, with the levels before `passed` won (stars 3, 2, 1, 3...).
+    // A new player's save and the levels the preloader loads, with the levels before `passed` won (stars 3, 2, 1, 3...).
     static void NewGame(int passed = 0)
     {
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "map-tests", Path.GetRandomFileName());
@@ -16,6 +16,7 @@ public class MapTests
         Params.inst = new Params();
         Host.Setup();
         Engine.throwExceptions = true;
+        LevelManager.inst.LoadFromCash();
         for (int i = 0; i < passed; i++)
             GameSave.inst.CompleteLevel(i, 1000, 10, 3 - i % 3, 0);
     }
@@ -75,6 +76,8 @@ public class MapTests
         var from = cookie.transform.position;
         Assert.False(b[1].enabledLevel);
 
+        // a task the win completed is shown first; the unlock follows its panel
+        MapUI.current.taskPanel.Hide();
         Engine.Run(3);
         Assert.True(b[1].enabledLevel && Active(b[1].current) && !Active(b[1].disabled));
         Assert.Equal(-1, GameSave.inst.newLevelIndex);
@@ -161,7 +164,6 @@ public class MapTests
     public void WinRewardFliesIntoTheMapCoins()
     {
         NewGame();
-        SceneManager.LoadScene("Preloader");
         var reward = UIMigrateRewardPanel.inst;
         reward.MoveFrom(reward.transform, "25");
         GameSave.inst.AddPrem(25);
