@@ -86,6 +86,20 @@ public class MapTests
     }
 
     [Fact]
+    public void MapOpensThePanelTheLevelAskedFor()
+    {
+        NewGame();
+        MapUI.isLifesOut = true;
+        OpenMap();
+        Assert.True(UILifesOutPanel.current.visible && !UIStartLevelPanel.current.visible);
+
+        MapUI.startSelectLevel = 1;
+        OpenMap();
+        Assert.True(UIStartLevelPanel.current.visible && !UILifesOutPanel.current.visible);
+        Assert.Equal(1, LevelManager.inst.selectLevel);
+    }
+
+    [Fact]
     public void StartPanelPlaysWithLivesAndOffersLivesWithout()
     {
         NewGame();
