@@ -175,6 +175,19 @@ public class MapTests
     }
 
     [Fact]
+    public void CoinsShopOpensWithTheStorePacks()
+    {
+        NewGame();
+        OpenMap();
+        UIPlayerPanel.current.moneyPlusBtn.GetComponent<Button>().Click();
+        Engine.Run(0.2f);
+        var shop = UICoinsShopPanel.current.transform;
+        Assert.True(UICoinsShopPanel.current.visible);
+        Assert.Equal("550", shop.Find("pack1/jewels").GetComponent<Text>().text);
+        Assert.Equal("$4.99", shop.Find("pack1/price").GetComponent<Text>().text);
+    }
+
+    [Fact]
     public void WinRewardFliesIntoTheMapCoins()
     {
         NewGame();
