@@ -221,6 +221,7 @@ public static partial class Host
         o.WriteLine("start panel: {0}", panel.transform.Find("levelText").GetComponent<Text>().text);
         panel.showElements[0].GetComponent<Button>().Click();
         if (!Engine.RunUntil(() => InScene("Game") && Level.current, 10)) return false;
+        Engine.Step(0.1f);
         o.WriteLine("game: level {0}", LevelManager.inst.selectLevel + 1);
         return true;
     }
