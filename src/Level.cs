@@ -55,6 +55,7 @@ public class Level : MonoBehaviour
         }
         gf.CreateJewels();
         gameObject.AddComponent<SnakeController>();
+        gameObject.AddComponent<StartBonusLogic>();
         if (data.field.specials != string.Empty || data.GetRequirementNeed("t_special") > 0)
             gameObject.AddComponent<SpecialController>().Init(gf, data);
     }

@@ -16,7 +16,7 @@ namespace Match3 {
 
         public ActionEvent PreCompleteAllActionEvent = new ActionEvent();
         public ActionEvent CompleteAllActionEvent = new ActionEvent();
-        public Action<int> FallJewelEvent;
+        public Action<int> FallJewelEvent = delegate { };
 
         public event Action OnStepEvent;
         public event Action<int> MatchJewelEvent;
@@ -346,6 +346,10 @@ namespace Match3 {
             GameStatistic.SendVar(StatID.Score, jewelScore);
             if(Algorithm.IsValidType(jewel.type))
                 GameStatistic.SendVar(StatID.Jewel0 + jewel.type, 1);
+            if(jewel.isSpecial && GetComponent<SpecialController>()) {
+                GameStatistic.SendVar(StatID.Special, 1);
+                GetComponent<SpecialController>().SpecialDestroyJewel(itr);
+            }
             MatchJewelEvent?.Invoke(itr);
             Fx.FxManager.OnJewelDestroy(jewel);
             AddDestroyJewelAction(jewel, itr, destroyTime);
@@ -437,7 +441,7 @@ namespace Match3 {
         /// <summary>
         /// Reshuffles the movable colour jewels until no match is left and a move is.
         /// </summary>
-        private void MixField() {
+        public void MixField() {
             PreMixFieldEvent?.Invoke();
             List<int> cells = field.GetValidIndexes().FindAll(CanMove);
             List<Jewel> jewels = cells.ConvertAll(gf.GetJewel);

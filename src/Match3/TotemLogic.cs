@@ -77,7 +77,7 @@ namespace Match3 {
 				// The argument is true when exactly one combo was made.
 				selectItr = logic.GetRandomValidJewelItr(logic.gf.analize.comboCount == 1);
 				curTotem = ui.GetRandomEyes();
-				// With no totem picked the action stays incomplete.
+				stepAction.isComplete = curTotem == -1;
 				if(curTotem != -1) {
 					Vector3 totemPos = ui.GetEyesPosition(curTotem);
 					Vector3 cellPos = logic.gf.GetJewel(selectItr).transform.position;
