@@ -90,6 +90,8 @@ public class Level : MonoBehaviour
 
     public void Pause(bool pause)
     {
+        // The "Pause" message reaches this method too.
+        if (Time.timeScale == (pause ? 0 : 1)) return;
         Time.timeScale = pause ? 0 : 1;
         SendMessage("Pause", pause, SendMessageOptions.DontRequireReceiver);
     }

@@ -132,6 +132,9 @@ namespace Match3 {
         }
 
         public void ResumeGame() {
+            // The "ResumeGame" message reaches this method too.
+            if(!_isOut)
+                return;
             _isOut = false;
             _busy = true;
             ResumeGameEvent?.Invoke();

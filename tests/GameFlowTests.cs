@@ -1,0 +1,113 @@
+using System;
+using System.IO;
+using System.Linq;
+using Match3;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// A level played through the example's Game scene: win, loss, bought steps, pause.
+/// </summary>
+public class GameFlowTests
+{
+    static void NewSave()
+    {
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-flow-" + Guid.NewGuid());
+    }
+
+    static Match3Logic Start(int level)
+    {
+        NewSave();
+        return Program.StartLevel(level);
+    }
+
+    static void Click(string path)
+    {
+        Assert.True(GameUI.current.transform.Find(path).GetComponent<Button>().Click());
+    }
+
+    // Waits for the next level start after a replay or exit.
+    static Match3Logic Reloaded()
+    {
+        var old = Level.current;
+        Assert.True(Engine.RunUntil(() => GameController.currentSceneName == "Game" && Level.current != old, 10));
+        Engine.Step(0.05f);
+        return UnityEngine.Object.FindObjectOfType<Match3Logic>();
+    }
+
+    [Fact]
+    public void FirstPossibleMovesWinLevelOneSavingStarsAndOpeningTheNext()
+    {
+        NewSave();
+        var output = new StringWriter();
+
+        Assert.True(Program.Play(1, () => null, output));
+
+        var win = GameUI.current.SummaryPanel.winPanel;
+        Assert.True(win.visible);
+        Assert.Contains("result: win", output.ToString());
+        int stars = win.transform.Find("Stars").Cast<Transform>().Count(s => s.gameObject.activeSelf);
+        var result = GameSave.inst.GetResultLevelData(0);
+        Assert.True(stars > 0);
+        Assert.Equal((1, stars), (result.cc, result.st));
+        Assert.Equal(1, GameSave.inst.currentLevel);
+        Assert.Equal(5, GameSave.inst.numLife);
+        Click("SummaryPanel/WinPanel/NextBtn");
+        Assert.Equal(1, MapUI.startSelectLevel);
+        Assert.True(Engine.RunUntil(() => GameController.currentSceneName == "Map", 10));
+    }
+
+    [Fact]
+    public void DecliningStepsWhenOutLosesTheLevel()
+    {
+        NewSave();
+        var output = new StringWriter();
+
+        Assert.True(Program.Play(2, () => null, output));
+
+        Assert.Contains("out of steps", output.ToString());
+        Assert.True(GameUI.current.SummaryPanel.losePanel.visible);
+        Assert.False(PanelManager.GetPanel("OutStepsPanel").visible);
+        Assert.Equal((1, 0), (GameSave.inst.GetLevelTryCount(1), GameSave.inst.GetResultLevelData(1).cc));
+        Assert.Equal(4, GameSave.inst.numLife);
+    }
+
+    [Fact]
+    public void BuyingStepsResumesTheGame()
+    {
+        var logic = Start(2);
+        var outSteps = PanelManager.GetPanel("OutStepsPanel");
+        while (!outSteps.visible) Assert.True(Program.Move(logic));
+        Assert.Equal("+" + Params.inst.stepsAddOfBuy, ((UIOutStepsPanel)outSteps).textCount.text);
+        GameSave.inst.AddPrem(Params.inst.priceSteps);
+
+        Click("OutStepsPanel/BuyBtn");
+
+        Assert.False(outSteps.visible);
+        Assert.Equal((0, 1), (GameSave.inst.numPrem, Level.current.buyStepsCount));
+        Assert.Equal(Params.inst.stepsAddOfBuy, Level.current.stepsReq.leftVal);
+        Assert.True(Program.Move(logic));
+        Assert.Equal(Params.inst.stepsAddOfBuy - 1, Level.current.stepsReq.leftVal);
+    }
+
+    [Fact]
+    public void PauseReplayAndExitCountAFailedTryOnlyAfterAMove()
+    {
+        var logic = Start(1);
+        Click("PauseBtn");
+        Assert.Equal(0, Time.timeScale);
+        Click("PausePanel/ReplayBtn");
+        logic = Reloaded();
+        Assert.Equal((0, 5), (GameSave.inst.GetLevelTryCount(0), GameSave.inst.numLife));
+
+        Assert.True(Program.Move(logic));
+        Click("PauseBtn");
+        Click("PausePanel/ReplayBtn");
+        Assert.True(GameUI.current.LosLifePanel.visible);
+        Click("LoseLifePanel/OkBtn");
+        logic = Reloaded();
+        Assert.Equal((1, 4), (GameSave.inst.GetLevelTryCount(0), GameSave.inst.numLife));
+        Assert.Equal(0, GameStatistic.inst.GetStatValue("t_steps"));
+    }
+}
