@@ -93,6 +93,7 @@ public static partial class Host
         }
 
         var player = Part<UIPlayerPanel>("PlayerPanel", ui);
+        player.modal = false;
         player.menuBtn = AddButton("MenuBtn", player.transform, player.OnClickBackBtn).gameObject;
         player.lifePlusBtn = AddButton("LifePlusBtn", player.transform, player.OnClickLifePlus).gameObject;
         var money = Add("Money", player.transform, typeof(RectTransform)).transform;
@@ -136,9 +137,11 @@ public static partial class Host
         summary.award = Add("Award", summary.transform, typeof(RectTransform)).transform;
         gameUI.SummaryPanel = summary;
 
+        // The spawner wakes first, so the modes' parts can add their prefabs to Spawner.inst.
+        spawner.SetActive(true);
         BuildModeParts(ui);
-        foreach (var root in new[] { spawner, field, ui.gameObject })
-            root.SetActive(true);
+        field.SetActive(true);
+        ui.gameObject.SetActive(true);
     }
 
     static UILevelResultWin ResultPanel(string name, UISammaryPanel summary, string title, bool win)

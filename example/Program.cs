@@ -49,6 +49,7 @@ public static class Program
             if (outSteps.visible)
             {
                 o.WriteLine("out of steps: not buying");
+                Engine.Run(1, kDt);
                 outSteps.OnClickClose();
                 continue;
             }
