@@ -110,4 +110,29 @@ public class GameFlowTests
         Assert.Equal((1, 4), (GameSave.inst.GetLevelTryCount(0), GameSave.inst.numLife));
         Assert.Equal(0, GameStatistic.inst.GetStatValue("t_steps"));
     }
+
+    [Fact]
+    public void PauseTogglesSettingsResumesAndWithOneLifeReplayGoesToTheMap()
+    {
+        var logic = Start(1);
+        var pause = GameUI.current.PausePanel;
+        Click("PauseBtn");
+        pause.musicToggle.isOn = false;
+        pause.sfxToggle.isOn = false;
+        Assert.True(GameSave.inst.musicMute && GameSave.inst.sfxMute);
+        Click("PausePanel/ResumeBtn");
+        Assert.Equal((1f, false), (Time.timeScale, pause.visible));
+        Click("PauseBtn");
+        Assert.False(pause.musicToggle.isOn);
+
+        Exp.PlayerData.SetFloat("life", 1);
+        Click("PausePanel/ResumeBtn");
+        Assert.True(Program.Move(logic));
+        Click("PauseBtn");
+        Click("PausePanel/ReplayBtn");
+        Click("LoseLifePanel/OkBtn");
+        Assert.True(MapUI.isLifesOut);
+        Assert.True(Engine.RunUntil(() => GameController.currentSceneName == "Map", 10));
+        Assert.Equal(0, GameSave.inst.numLife);
+    }
 }
