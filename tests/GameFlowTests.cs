@@ -9,8 +9,14 @@ using Xunit;
 /// <summary>
 /// A level played through the example's Game scene: win, loss, bought steps, pause.
 /// </summary>
-public class GameFlowTests
+public class GameFlowTests : IDisposable
 {
+    // Leaves the scene as the game would, so no level keeps following the shared statistics.
+    public void Dispose()
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+    }
+
     static void NewSave()
     {
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-flow-" + Guid.NewGuid());
