@@ -1,7 +1,6 @@
 using System;
 using Match3;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Index = Match3.Index;
 
@@ -51,7 +50,7 @@ public static partial class Host
         }
 
         // The mode elements the logics swap in for "Jewel7", and the garbage's bricks.
-        var spawner = Array.Find(SceneManager.GetActiveScene().GetRootGameObjects(), g => g.GetComponent<Spawner>()).GetComponent<Assets>();
+        var spawner = Spawner.inst.assets;
         GameObject jewel(string name, int graphics, params Type[] components)
         {
             var prefab = Engine.CreatePrefab(name, typeof(Jewel));
