@@ -9,8 +9,8 @@ using Index = Match3.Index;
 
 /// <summary>
 /// `dotnet run --project example -- LEVEL` plays that level. Each input line is a swap
-/// "c1 r1 c2 r2" (0-based columns and rows); an empty line, or the end of input, makes the first
-/// possible move.
+/// "c1 r1 c2 r2" (0-based columns and rows) or a booster dropped on a cell ("Boer c r"; Del, Broom,
+/// Bailer, Mix); an empty line, or the end of input, makes the first possible move.
 /// </summary>
 public static class Program
 {
@@ -55,6 +55,15 @@ public static class Program
             }
             if (!Ready(logic)) break;
             if (line != null) line = read();
+            var words = (line ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 3 && Enum.TryParse(words[0], true, out ItemManager.ItemType booster))
+            {
+                bool used = Host.DropBooster(booster, new Index(int.Parse(words[1]), int.Parse(words[2])));
+                o.WriteLine("{0} {1} {2}{3}", booster, words[1], words[2], used ? "" : ": none left or refused");
+                Engine.RunUntil(() => Ready(logic) || logic.isEnd, 60, kDt);
+                Print(logic.gf, o);
+                continue;
+            }
             var cells = (line ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(s => int.TryParse(s, out int v) ? v : -1).ToArray();
             if (cells.Length > 0 && (cells.Length != 4 || cells.Min() < 0))
             {

@@ -18,11 +18,6 @@ public class UIBonusDragAndDrop : MonoBehaviour
             TakeObject = Spawner.Instantiate(toolName, Level.current.transform);
     }
 
-    public void OnDrag(Vector3 worldPos)
-    {
-        if (TakeObject) TakeObject.transform.position = worldPos;
-    }
-
     /// <summary>
     /// Runs the booster on the cell through the field's logic; false (and the tool put back) when
     /// none is left, the field is busy or the cell does not fit.
