@@ -185,11 +185,6 @@ public static partial class Host
         return go;
     }
 
-    static T Part<T>(string name, Transform parent) where T : Component
-    {
-        return Part(name, parent, typeof(T)).GetComponent<T>();
-    }
-
     static Toggle Toggle(string name, Transform parent, UnityEngine.Events.UnityAction<bool> onChange)
     {
         var toggle = Add<Toggle>(name, parent);
@@ -197,18 +192,8 @@ public static partial class Host
         return toggle;
     }
 
-    const BindingFlags kField = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-    /// <summary>
-    /// Sets a serialized field the scene would set, private ones too.
-    /// </summary>
-    public static void SetField(object target, string name, object value)
+    static object GetField(object target, string name)
     {
-        target.GetType().GetField(name, kField).SetValue(target, value);
-    }
-
-    public static object GetField(object target, string name)
-    {
-        return target.GetType().GetField(name, kField).GetValue(target);
+        return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
     }
 }

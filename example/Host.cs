@@ -8,6 +8,8 @@ public static partial class Host
 {
     public static void Setup()
     {
+        // A level still running is left as the game would, so it lets go of the shared statistics.
+        if (Level.current) UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
         Engine.Reset();
         Engine.RegisterScene("Preloader", () => BuildPreloader());
         Engine.RegisterScene("Map", () => BuildMap());

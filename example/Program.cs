@@ -24,21 +24,22 @@ public static class Program
             if (terminal) Console.Write("swap (c1 r1 c2 r2, empty: first possible)> ");
             return Console.In.ReadLine();
         };
-        return Play(args.Length > 0 ? int.Parse(args[0]) : 1, read, Console.Out) ? 0 : 1;
+        return Play(args.Length > 0 ? int.Parse(args[0]) : 0, read, Console.Out) ? 0 : 1;
     }
 
     /// <summary>
-    /// Plays the level (1-based) from its start; read gives input lines (null: no more). Declines
-    /// to buy steps. False when no result panel came.
+    /// Plays the level (1-based; 0: from the preloader through the map) from its start; read gives
+    /// input lines (null: no more). Declines to buy steps. False when no result panel came.
     /// </summary>
     public static bool Play(int level, Func<string> read, TextWriter o)
     {
-        var logic = StartLevel(level);
+        var logic = level > 0 ? StartLevel(level) : Host.StartFromPreloader(o) ? Loaded() : null;
         if (logic == null)
         {
-            o.WriteLine("level {0} needs the full version", level);
+            o.WriteLine("the level did not start{0}", level > 0 ? " (past the free levels the full version is needed)" : "");
             return false;
         }
+        level = LevelManager.inst.selectLevel + 1;
         var summary = GameUI.current.SummaryPanel;
         var outSteps = (UIOutStepsPanel)PanelManager.GetPanel("OutStepsPanel");
         o.WriteLine("level {0}, {1} steps", level, Level.current.stepsReq.leftVal);
@@ -93,6 +94,11 @@ public static class Program
         if (!UnlockMobile.TryPlayLevel(level - 1)) return null;
         LevelManager.inst.selectLevel = level - 1;
         SceneManager.LoadScene("Game");
+        return Loaded();
+    }
+
+    static Match3Logic Loaded()
+    {
         Engine.Step(kDt);
         return UnityEngine.Object.FindObjectOfType<Match3Logic>();
     }

@@ -11,10 +11,10 @@ using Xunit;
 /// </summary>
 public class GameFlowTests : IDisposable
 {
-    // Leaves the scene as the game would, so no level keeps following the shared statistics.
+    // Forgets what the result asked of the map.
     public void Dispose()
     {
-        UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+        MapUI.ResetStatic();
     }
 
     static void NewSave()
@@ -115,6 +115,13 @@ public class GameFlowTests : IDisposable
         logic = Reloaded();
         Assert.Equal((1, 4), (GameSave.inst.GetLevelTryCount(0), GameSave.inst.numLife));
         Assert.Equal(0, GameStatistic.inst.GetStatValue("t_steps"));
+
+        Assert.True(Program.Move(logic));
+        Click("PauseBtn");
+        Click("PausePanel/ExitBtn");
+        ((UIConfirmPanel)PanelManager.GetPanel("ExitConfirmPanel")).OnOkClick();
+        Assert.True(Engine.RunUntil(() => GameController.currentSceneName == "Map", 10));
+        Assert.Equal((2, 3), (GameSave.inst.GetLevelTryCount(0), GameSave.inst.numLife));
     }
 
     [Fact]
