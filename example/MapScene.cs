@@ -12,6 +12,18 @@ public static partial class Host
     public const int mapExtraLevels = 3;
     const float levelStep = 250;
 
+    // A component on a new object; under an inactive root its Awake waits until the scene is switched on.
+    static T Part<T>(string name, Transform parent) where T : Component
+    {
+        return Add(name, parent, typeof(RectTransform)).AddComponent<T>();
+    }
+
+    // Sets a serialized field, private ones too, as the scene file would.
+    static void SetField(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
     static GameObject InactiveRoot(string name)
     {
         var root = Add(name, null, typeof(RectTransform), typeof(Canvas));
