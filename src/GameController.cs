@@ -16,7 +16,8 @@ public class GameController : MonoBehaviour
 
     public static bool IsGameScene { get { return currentSceneName == "Game"; } }
 
-    static DateTime _startTime = DateTime.Now;
+    // Whole seconds, so times counted from it stay exact to the millisecond.
+    static DateTime _startTime = new DateTime(DateTime.Now.Ticks / TimeSpan.TicksPerSecond * TimeSpan.TicksPerSecond);
 
     /// <summary>
     /// The current time: the engine's clock counted from the program's start.
