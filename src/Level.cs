@@ -57,6 +57,7 @@ public class Level : MonoBehaviour
         }
         gf.CreateJewels();
         gameObject.AddComponent<SnakeController>();
+        gameObject.AddComponent<StartBonusLogic>();
         if (data.field.specials != string.Empty || data.GetRequirementNeed("t_special") > 0)
             gameObject.AddComponent<SpecialController>().Init(gf, data);
     }
@@ -90,6 +91,8 @@ public class Level : MonoBehaviour
 
     public void Pause(bool pause)
     {
+        // The "Pause" message reaches this method too.
+        if (Time.timeScale == (pause ? 0 : 1)) return;
         Time.timeScale = pause ? 0 : 1;
         SendMessage("Pause", pause, SendMessageOptions.DontRequireReceiver);
     }
