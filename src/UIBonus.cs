@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// A start bonus on the start level panel: -1 locked, 0 none owned, more than 0 owned. Its toggle
-/// is on when the bonus goes into the level; turning it on for a bonus not owned buys one.
+/// is on while the bonus stays out of the level; turning it off for a bonus not owned buys one.
 /// </summary>
 public class UIBonus : MonoBehaviour
 {
@@ -18,19 +18,19 @@ public class UIBonus : MonoBehaviour
     public void SelectBonus()
     {
         toggle.interactable = itemCount >= 0;
-        toggle.isOn = itemCount > 0;
+        toggle.isOn = itemCount <= 0;
     }
 
     // the toggle's onValueChanged
     public void OnToggle(bool isOn)
     {
-        if (!isOn || itemCount != 0) return;
+        if (isOn || itemCount != 0) return;
         if (GameSave.inst.TrySpendPrem(ItemManager.inst.GetItemData(itemType).price))
         {
             ItemManager.inst.AddItem(itemType, 1);
             return;
         }
-        toggle.isOn = false;
+        toggle.isOn = true;
         PanelManager.GetPanel("MsgNoCoins").ShowQueue();
     }
 }

@@ -49,9 +49,9 @@ public class UIMigrateBonuses : MonoBehaviour
 		var bonuses = bonusesContainer.GetComponentsInChildren<UIBonus>();
 		foreach (var bonus in bonuses)
 		{
-			// Toggled-off bonuses are skipped; every chosen one hands its position to each matching
+			// Toggled-on bonuses are skipped; every other one hands its position to each matching
 			// start bonus and is hidden.
-			if (!bonus.toggle.isOn)
+			if (bonus.toggle.isOn)
 				continue;
 
 			foreach (var startBonus in startBonuses)
@@ -71,7 +71,7 @@ public class UIMigrateBonuses : MonoBehaviour
 		var bonuses = bonusesContainer.GetComponentsInChildren<UIBonusTip>();
 		foreach (var bonus in bonuses)
 		{
-			if (!bonus.toggle.isOn)
+			if (bonus.toggle.isOn)
 				continue;
 
 			foreach (var startBonus in startBonuses)

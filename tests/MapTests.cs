@@ -123,9 +123,9 @@ public class MapTests
         b[0].OnClick();
         Engine.Run(0.5f);
         var steps = panel.bonuses.GetComponentInChildren<UIBonus>();
-        Assert.False(steps.toggle.isOn);
+        Assert.True(steps.toggle.isOn);
         GameSave.inst.AddPrem(ItemManager.inst.GetItemData(steps.itemType).price);
-        steps.toggle.isOn = true;
+        steps.toggle.isOn = false;
         Assert.Equal(1, steps.itemCount);
         Assert.Equal(0, GameSave.inst.numPrem);
 

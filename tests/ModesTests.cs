@@ -250,7 +250,7 @@ public class ModesTests
         Engine.Run(0.2f);
         MapUI.current.levels.GetComponentsInChildren<UIMapLevel>()[0].OnClick();
         Engine.Run(0.5f);
-        foreach (var bonus in UIStartLevelPanel.current.bonuses.GetComponentsInChildren<UIBonus>()) bonus.toggle.isOn = true;
+        foreach (var bonus in UIStartLevelPanel.current.bonuses.GetComponentsInChildren<UIBonus>()) bonus.toggle.isOn = false;
         UIStartLevelPanel.current.OnPlayClick();
         Assert.True(Engine.RunUntil(() => Level.current && Object.FindObjectOfType<StartBonusLogic>(), 5));
         m3 = Level.current.GetComponent<Match3Logic>();
