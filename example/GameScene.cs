@@ -84,13 +84,7 @@ public static partial class Host
             modes.mods[m] = Add(m < (int)GameMode.Emptiness ? ((Match3LevelMode)m).ToString() : "Emptiness", modes.transform, typeof(RectTransform));
         Part<UIReposByField>("ReposByField", ui);
 
-        var migrate = Part<UIMigrateBonuses>("MigrateBonuses", ui).transform;
-        foreach (var type in new[] { ItemManager.ItemType.Steps, ItemManager.ItemType.Bomb, ItemManager.ItemType.Firework })
-        {
-            var bonus = Part<UIStartBonus>(type.ToString(), migrate);
-            bonus.itemType = type;
-            Add("gr", bonus.transform, typeof(RectTransform), typeof(Image));
-        }
+        BuildMigrateBonuses();
 
         var player = Part<UIPlayerPanel>("PlayerPanel", ui);
         player.modal = false;
