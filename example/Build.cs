@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -23,6 +24,25 @@ public static partial class Host
     }
 
     /// <summary>
+    /// A scene root built inactive, so its scripts wake once the whole scene is in place.
+    /// </summary>
+    public static GameObject Root(string name, params Type[] components)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        foreach (var t in components) go.AddComponent(t);
+        return go;
+    }
+
+    /// <summary>
+    /// Sets a serialized field, private ones too, as the scene file would.
+    /// </summary>
+    public static void SetField(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    /// <summary>
     /// A Text; with a term, an I2 Localize shows that term's translation on it.
     /// </summary>
     public static Text AddText(string name, Transform parent, string term = null)
@@ -40,5 +60,12 @@ public static partial class Host
         var button = Add<Button>(name, parent);
         button.onClick.AddListener(onClick);
         return button;
+    }
+
+    public static Toggle AddToggle(string name, Transform parent, UnityEngine.Events.UnityAction<bool> onChange)
+    {
+        var toggle = Add<Toggle>(name, parent);
+        toggle.onValueChanged.AddListener(onChange);
+        return toggle;
     }
 }

@@ -99,9 +99,9 @@ public static partial class Host
         // Its confirmations open over it (queued behind a modal panel, they would wait for it).
         pause.modal = false;
         AddText("Title", pause.transform, "game_pause");
-        pause.musicToggle = Toggle("Music", pause.transform, pause.ToggleMusic);
-        pause.sfxToggle = Toggle("Sfx", pause.transform, pause.ToggleSfx);
-        pause.fullscreenToggle = Toggle("Fullscreen", pause.transform, pause.ToggleFullscreen);
+        pause.musicToggle = AddToggle("Music", pause.transform, pause.ToggleMusic);
+        pause.sfxToggle = AddToggle("Sfx", pause.transform, pause.ToggleSfx);
+        pause.fullscreenToggle = AddToggle("Fullscreen", pause.transform, pause.ToggleFullscreen);
         AddButton("ResumeBtn", pause.transform, pause.Resume);
         AddButton("ExitBtn", pause.transform, pause.OnClickExitBtn);
         AddButton("ReplayBtn", pause.transform, pause.OnClickReplayBtn);
@@ -162,28 +162,12 @@ public static partial class Host
         return panel;
     }
 
-    // A scene root built inactive, so its scripts wake once the whole scene is in place.
-    static GameObject Root(string name, params Type[] components)
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        foreach (var t in components) go.AddComponent(t);
-        return go;
-    }
-
     // Scripts added after the object is under its (inactive) parent.
     static GameObject Part(string name, Transform parent, params Type[] components)
     {
         var go = Add(name, parent, typeof(RectTransform));
         foreach (var t in components) go.AddComponent(t);
         return go;
-    }
-
-    static Toggle Toggle(string name, Transform parent, UnityEngine.Events.UnityAction<bool> onChange)
-    {
-        var toggle = Add<Toggle>(name, parent);
-        toggle.onValueChanged.AddListener(onChange);
-        return toggle;
     }
 
     static object GetField(object target, string name)

@@ -30,5 +30,5 @@ public static partial class Host
     // UIIndiaManLogic) and the boosters' drag and drop, under the game's canvas
     static partial void BuildModeParts(Transform gameCanvas);
     // the map's roulette, tasks, settings, social, feedback and support panels
-    static partial void BuildMapPanels(Transform mapCanvas);
+    static partial void BuildMapPanels(Transform map);
 }

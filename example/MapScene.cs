@@ -18,19 +18,6 @@ public static partial class Host
         return Add(name, parent, typeof(RectTransform)).AddComponent<T>();
     }
 
-    // Sets a serialized field, private ones too, as the scene file would.
-    static void SetField(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
-    static GameObject InactiveRoot(string name)
-    {
-        var root = Add(name, null, typeof(RectTransform), typeof(Canvas));
-        root.SetActive(false);
-        return root;
-    }
-
     static Text PlainText(string name, Transform parent, string text)
     {
         var t = AddText(name, parent);
@@ -42,7 +29,7 @@ public static partial class Host
     static void BuildMigrateBonuses()
     {
         if (Object.FindObjectOfType<UIMigrateBonuses>()) return;
-        var root = InactiveRoot("MigrateBonuses");
+        var root = Root("MigrateBonuses");
         Object.DontDestroyOnLoad(root);
         var bonuses = Part<UIMigrateBonuses>("MigrateBonuses", root.transform);
         foreach (var type in new[] { ItemManager.ItemType.Steps, ItemManager.ItemType.Firework, ItemManager.ItemType.Bomb })
@@ -56,7 +43,7 @@ public static partial class Host
 
     static partial void BuildPreloader()
     {
-        var root = InactiveRoot("Canvas");
+        var root = Root("Canvas");
         var pre = Part<UIPreloader>("Preloader", root.transform);
         pre.Landscape = Add("Landscape", pre.transform, typeof(RectTransform));
         pre.Portrait = Add("Portrait", pre.transform, typeof(RectTransform));
@@ -70,7 +57,7 @@ public static partial class Host
     static partial void BuildMap()
     {
         BuildMigrateBonuses();
-        var root = InactiveRoot("Canvas");
+        var root = Root("Canvas");
         var canvas = root.transform;
         var map = root.AddComponent<MapUI>();
 

@@ -28,8 +28,7 @@ public static partial class Host
 
     static Toggle Tog(string name, Transform parent, UnityAction<bool> onChange)
     {
-        var toggle = Add<Toggle>(name, parent);
-        toggle.onValueChanged.AddListener(onChange);
+        var toggle = AddToggle(name, parent, onChange);
         AddText("label", toggle.transform, name);
         return toggle;
     }

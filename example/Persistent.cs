@@ -13,15 +13,10 @@ public static partial class Host
 {
     static partial void BuildPersistent()
     {
-        // A scene's serialized private fields, set as the scene file would.
-        void set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
         // Built inactive so that Awake runs once the fields are set.
         GameObject root(string name, params Type[] components)
         {
-            var go = new GameObject(name);
-            go.SetActive(false);
-            foreach (var t in components) go.AddComponent(t);
+            var go = Root(name, components);
             UnityEngine.Object.DontDestroyOnLoad(go);
             return go;
         }
@@ -46,8 +41,8 @@ public static partial class Host
         var panel = Add("panel", loading.transform, typeof(RectTransform));
         foreach (var part in new[] { "right", "hint", "progress", "left" }) Add(part, panel.transform, typeof(RectTransform));
         var ui = loading.GetComponent<UILoadingPanel>();
-        set(ui, "panel", panel);
-        set(ui, "progressBar", Add<Slider>("bar", panel.transform.Find("progress")));
+        SetField(ui, "panel", panel);
+        SetField(ui, "progressBar", Add<Slider>("bar", panel.transform.Find("progress")));
         ui.OnStartLoadScene = new UnityEvent();
         loading.SetActive(true);
 

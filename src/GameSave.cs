@@ -167,6 +167,8 @@ public class GameSave
         var r = GetResultLevelData(level);
         PlayerData.SetFloat("st_" + level, Math.Max(r.st, stars));
         PlayerData.SetFloat("cc_" + level, r.cc + 1);
+        var data = LevelManager.inst.selectLevelData;
+        if (data != null && data.index == level) AddPrem(data.GetFirstRewardCount(r.cc));
         if (r.cc == 0 && level == currentLevel)
         {
             PlayerData.SetFloat("level", level + 1);

@@ -59,6 +59,7 @@ public class GameFlowTests : IDisposable
         Assert.Equal((1, stars), (result.cc, result.st));
         Assert.Equal(1, GameSave.inst.currentLevel);
         Assert.Equal(5, GameSave.inst.numLife);
+        Assert.Equal(LevelManager.inst.levels[0].GetFirstRewardCount(0), GameSave.inst.numPrem);
         Click("SummaryPanel/WinPanel/NextBtn");
         Assert.Equal(1, MapUI.startSelectLevel);
         Assert.True(Engine.RunUntil(() => GameController.currentSceneName == "Map", 10));

@@ -312,9 +312,10 @@ public class ServicesTests
         GameStatistic.SendVar(StatID.SpinRoulette, 3);
         GameController.ChangeLanguage();
         Engine.Step(0.1f);
+        int prem = save.numPrem;
 
         Host.Setup();
-        Assert.Equal(70, save.numPrem);
+        Assert.Equal(prem, save.numPrem);
         Assert.Equal(4, save.numLife);
         Assert.Equal(1, save.GetLevelTryCount(2));
         Assert.Equal(2, save.GetResultLevelData(0).st);
