@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// A pool of objects made from the prefabs of its Assets by name; a released object is handed
-/// out again for the same name and gets "Reset".
+/// out again for the same name. Every object handed out gets "Reset".
 /// </summary>
 public class Spawner : MonoBehaviour
 {
@@ -22,23 +22,24 @@ public class Spawner : MonoBehaviour
     public static GameObject Instantiate(string name, Transform parent)
     {
         Stack<GameObject> free;
+        GameObject go = null;
         if (inst._free.TryGetValue(name, out free))
+            while (go == null && free.Count > 0) go = free.Pop();
+        if (go != null)
         {
-            while (free.Count > 0)
-            {
-                var go = free.Pop();
-                if (go == null) continue;
-                go.transform.SetParent(parent, false);
-                go.SetActive(true);
-                go.SendMessage("Reset", SendMessageOptions.DontRequireReceiver);
-                return go;
-            }
+            go.transform.SetParent(parent, false);
+            go.SetActive(true);
         }
-        var prefab = inst.assets.GetPrefab(name);
-        if (prefab == null) return null;
-        var made = Instantiate(prefab, parent, false);
-        inst._names[made] = name;
-        return made;
+        else
+        {
+            var prefab = inst.assets.GetPrefab(name);
+            if (prefab == null) return null;
+            go = Instantiate(prefab, parent, false);
+            inst._names[go] = name;
+        }
+        // A new object starts afresh as much as a reused one.
+        go.SendMessage("Reset", SendMessageOptions.DontRequireReceiver);
+        return go;
     }
 
     /// <summary>

@@ -193,13 +193,14 @@ public class ServicesTests
         var parent = Host.Add("GameField", null).transform;
         var a = Spawner.Instantiate("Jewel0", parent);
         Assert.Equal(parent, a.transform.parent);
+        Assert.Equal(1, a.GetComponent<ResetCounter>().resets);
         Spawner.Release(a);
         Assert.False(a.activeSelf);
         var b = Spawner.Instantiate("Jewel0", parent);
         Assert.Same(a, b);
         Assert.True(b.activeInHierarchy);
         Assert.Equal(parent, b.transform.parent);
-        Assert.Equal(1, b.GetComponent<ResetCounter>().resets);
+        Assert.Equal(2, b.GetComponent<ResetCounter>().resets);
         Assert.Null(Spawner.Instantiate("Jewel9", parent));
     }
 

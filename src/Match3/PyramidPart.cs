@@ -11,8 +11,6 @@ namespace Match3 {
 			Transform container = jewel.GetGraphics().transform;
 			// The last child of the graphics container is excluded from partCount.
 			partCount = container.childCount - 1;
-			// A new part shows a graphic too; the pool sends Reset only to a reused one.
-			SetRandomGr();
 		}
 
 		private void Reset(){

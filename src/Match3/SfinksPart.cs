@@ -10,9 +10,6 @@ namespace Match3 {
 		[HideInInspector]
 		public int activeIndex = 0;
 
-		// A new part takes its graphic too; the pool sends Reset only to a reused one.
-		private void Awake() { Reset(); }
-
 		private void Reset() {
 			Jewel jewel = GetComponent<Jewel>();
 			Transform container = jewel.GetGraphics().transform;
