@@ -1,4 +1,6 @@
+using Func = System.Func<string>;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -182,7 +184,7 @@ public static partial class Host
     /// The game's start as a player goes through it: the preloader, the start comics on the first
     /// run, the map, level 1's start panel and Play; true once the level is loaded.
     /// </summary>
-    public static bool StartFromPreloader(TextWriter o)
+    public static bool StartFromPreloader(TextWriter o, Func read)
     {
         Setup();
         SceneManager.LoadScene("Preloader");
@@ -201,6 +203,20 @@ public static partial class Host
         if (!Engine.RunUntil(() => InScene("Map") && UIPlayerPanel.current && UIPlayerPanel.current.visible, 10)) return false;
         o.WriteLine("map: {0} levels, current level {1}, coins {2}, lives {3}", LevelManager.inst.countLevels, GameSave.inst.currentLevel + 1,
             GameSave.inst.numPrem, GameSave.inst.numLife);
+        // The player's clicks on the map's buttons ("click name", "wait seconds"), until another line.
+        for (var line = read(); line != null && (line.StartsWith("click ") || line.StartsWith("wait ")); line = read())
+        {
+            var name = line.Substring(5).Trim();
+            bool wait = line.StartsWith("wait ");
+            var front = PanelManager.front;
+            var button = wait ? null : (front ? front.GetComponentsInChildren<Button>() : new Button[0])
+                .Concat(Object.FindObjectsOfType<Button>()).FirstOrDefault(b => b.name == name);
+            if (button) button.Click();
+            Engine.Run(wait ? float.Parse(name) : 1);
+            front = PanelManager.front;
+            o.WriteLine("{0}{1}: coins {2}, lives {3}{4}", line, button || wait ? "" : " (no such button)", GameSave.inst.numPrem,
+                GameSave.inst.numLife, front ? ", " + front.name + string.Concat(front.GetComponentsInChildren<Text>().Select(t => " [" + t.text + "]")) : "");
+        }
 
         MapUI.current.levels.GetChild(0).GetComponentInChildren<Button>().Click();
         var panel = UIStartLevelPanel.current;

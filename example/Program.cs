@@ -33,7 +33,7 @@ public static class Program
     /// </summary>
     public static bool Play(int level, Func<string> read, TextWriter o)
     {
-        var logic = level > 0 ? StartLevel(level) : Host.StartFromPreloader(o) ? Loaded() : null;
+        var logic = level > 0 ? StartLevel(level) : Host.StartFromPreloader(o, read) ? Loaded() : null;
         if (logic == null)
         {
             o.WriteLine("the level did not start{0}", level > 0 ? " (past the free levels the full version is needed)" : "");
