@@ -131,6 +131,16 @@ public static partial class Host
         summary.award = Add("Award", summary.transform, typeof(RectTransform)).transform;
         gameUI.SummaryPanel = summary;
 
+        var tip = Part<UIBonusTipPanel>("TipBonusPanel", ui);
+        tip.bonuses = Add("Bonuses", tip.transform, typeof(RectTransform)).GetComponent<RectTransform>();
+        foreach (var type in new[] { ItemManager.ItemType.Steps, ItemManager.ItemType.Bomb, ItemManager.ItemType.Firework })
+        {
+            var bonus = Part<UIBonusTip>(type.ToString(), tip.bonuses);
+            bonus.itemType = type;
+            bonus.toggle = AddToggle("Toggle", bonus.transform, bonus.OnToggle);
+        }
+        AddButton("PlayBtn", tip.transform, tip.OnPlayClick);
+
         // The spawner wakes first, so the modes' parts can add their prefabs to Spawner.inst.
         spawner.SetActive(true);
         BuildModeParts(ui);

@@ -81,6 +81,27 @@ public class GameFlowTests : IDisposable
     }
 
     [Fact]
+    public void EveryThirdLossOffersStartBonusesForTheReplay()
+    {
+        NewSave();
+        Host.Setup();
+        GameSave.inst.FailLevel(1, 0);
+        GameSave.inst.FailLevel(1, 0);
+        GameSave.inst.AddPrem(100);
+        Engine.Step(0.1f);
+        Assert.True(Program.Play(2, () => null, new StringWriter()));
+
+        Click("SummaryPanel/LosePanel/ReplayBtn");
+        var tip = (UIBonusTipPanel)PanelManager.GetPanel("TipBonusPanel");
+        Assert.True(tip.visible);
+        tip.bonuses.Find("Steps").GetComponent<UIBonusTip>().toggle.isOn = false;
+        Click("TipBonusPanel/PlayBtn");
+        Reloaded();
+        Engine.Run(0.5f);
+        Assert.Equal(10, (int)Level.current.stepsReq.needVal);
+    }
+
+    [Fact]
     public void BuyingStepsResumesTheGame()
     {
         var logic = Start(2);
