@@ -35,7 +35,7 @@ public static class GameStatistic
         string[] names = { "t_score", "t_steps", "t_levelTime", "t_money_used", "t_downElem", "t_special" };
         for (var id = StatID.Score; id <= StatID.Jewel6; id++)
             s.AddStat(id.ToString(), new Stat(id < StatID.Jewel0 ? names[(int)id] : "t_jewel" + (id - StatID.Jewel0), Stat.Summ));
-        s.AddStat(StatID.SpinRoulette.ToString(), new Stat("spins", Stat.Summ, false)).OnChange += GameSave.DirtSave;
+        s.AddStat(StatID.SpinRoulette.ToString(), new Stat("spins", Stat.Summ, false));
         s.AddStat("Stars", new Stat("t_stars", Stat.Replace));
         s.GetStatByName("t_score").OnChange += score =>
         {

@@ -9,8 +9,7 @@ public static class Localization
 
     public static string GetText(string key)
     {
-        string text;
-        return TryGetText(key, out text) ? text : key;
+        return I2.Loc.ScriptLocalization.Get(key);
     }
 
     public static bool TryGetText(string key, out string text)

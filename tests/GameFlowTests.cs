@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.IO;
 using System.Linq;
@@ -106,13 +107,18 @@ public class GameFlowTests : IDisposable
     {
         var logic = Start(2);
         var outSteps = PanelManager.GetPanel("OutStepsPanel");
+        var events = new List<string>();
+        logic.EndGameEvent += () => events.Add("end");
+        logic.ResumeGameEvent += () => events.Add("resume");
         while (!outSteps.visible) Assert.True(Program.Move(logic));
+        Assert.Equal(new[] { "end" }, events);
         Assert.Equal("+" + Params.inst.stepsAddOfBuy, ((UIOutStepsPanel)outSteps).textCount.text);
         GameSave.inst.AddPrem(Params.inst.priceSteps);
 
         Click("OutStepsPanel/BuyBtn");
 
         Assert.False(outSteps.visible);
+        Assert.Equal(new[] { "end", "resume" }, events);
         Assert.Equal((0, 1), (GameSave.inst.numPrem, Level.current.buyStepsCount));
         Assert.Equal(Params.inst.stepsAddOfBuy, Level.current.stepsReq.leftVal);
         Assert.True(Program.Move(logic));

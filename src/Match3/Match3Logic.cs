@@ -116,19 +116,24 @@ namespace Match3 {
             Level level = Level.current;
             if(level && level.isCompleteAllReq) {
                 isEnd = true;
-                PreEndGameEvent?.Invoke();
-                EndGameEvent?.Invoke();
-                SendMessage("EndGame", SendMessageOptions.DontRequireReceiver);
+                RaiseEndGame();
                 if(GameUI.current)
                     ProcessDelay.Cell(GameUI.current.SummaryPanel.Show, Params.inst.summaryShowDelay);
             } else if(level && level.stepsReq.leftVal <= 0) {
                 _isOut = true;
+                RaiseEndGame();
                 UIBasePanel panel = PanelManager.GetPanel("OutStepsPanel");
                 if(panel)
                     panel.ShowQueue();
             } else if(gf.analize.comboCount == 0) {
                 MixField();
             }
+        }
+
+        private void RaiseEndGame() {
+            PreEndGameEvent?.Invoke();
+            EndGameEvent?.Invoke();
+            SendMessage("EndGame", SendMessageOptions.DontRequireReceiver);
         }
 
         public void ResumeGame() {
