@@ -10,6 +10,9 @@ public static partial class Host
     {
         // A level still running is left as the game would, so it lets go of the shared statistics.
         if (Level.current) UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+        // A program's start: fresh tuning values, the levels not loaded yet.
+        Params.inst = new Params();
+        LevelManager.inst = new LevelManager();
         Engine.Reset();
         Engine.RegisterScene("Preloader", () => BuildPreloader());
         Engine.RegisterScene("Map", () => BuildMap());

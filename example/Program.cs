@@ -36,7 +36,7 @@ public static class Program
         var logic = level > 0 ? StartLevel(level) : Host.StartFromPreloader(o, read) ? Loaded() : null;
         if (logic == null)
         {
-            o.WriteLine("the level did not start{0}", level > 0 ? " (past the free levels the full version is needed)" : "");
+            o.WriteLine("the level did not start{0}", level > 0 ? " (past the free levels the full version is needed, or no lives are left)" : "");
             return false;
         }
         level = LevelManager.inst.selectLevel + 1;
@@ -100,7 +100,7 @@ public static class Program
     {
         Host.Setup();
         LevelManager.inst.LoadFromCash();
-        if (!UnlockMobile.TryPlayLevel(level - 1)) return null;
+        if (!UnlockMobile.TryPlayLevel(level - 1) || !GameSave.inst.canPlay) return null;
         LevelManager.inst.selectLevel = level - 1;
         SceneManager.LoadScene("Game");
         return Loaded();

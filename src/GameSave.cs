@@ -89,7 +89,8 @@ public class GameSave
         PlayerData.GetInt("level");
         GameStatistic.inst.Load();
         var lang = GetData("lang", string.Empty);
-        if (lang != string.Empty) I2.Loc.LocalizationManager.CurrentLanguage = lang;
+        // none saved: the first language
+        I2.Loc.LocalizationManager.CurrentLanguage = lang;
         UISettingsPanel.sToggleFullscreen(fullScreen);
         UpdateLife();
     }

@@ -13,7 +13,6 @@ public class MapTests
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "map-tests", Path.GetRandomFileName());
         MapUI.ResetStatic();
         ADManager.inst.videosReady = 0;
-        Params.inst = new Params();
         Host.Setup();
         Engine.throwExceptions = true;
         LevelManager.inst.LoadFromCash();

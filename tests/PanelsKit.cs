@@ -13,6 +13,7 @@ static class Kit
         if (!restart) Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "panels-tests", Guid.NewGuid().ToString("N"));
         I2.Loc.LocalizationManager.CurrentLanguage = I2.Loc.LocalizationManager.languages[0];
         Host.Setup();
+        LevelManager.inst.LoadFromCash();
         Engine.throwExceptions = true;
         SceneManager.LoadScene("Map");
         Engine.Run(0.5f);
