@@ -197,6 +197,19 @@ public class SettingsTests
 public class FeedbackTests
 {
     [Fact]
+    public void NotificationPanelHidesToTheMapMainPanel()
+    {
+        Kit.OpenMap();
+        var main = UIMapMainPanel.inst;
+        main.HideAll();
+        var panel = PanelManager.GetPanel("UIMsgIOSConfirmNotifPanel");
+        panel.Show();
+        panel.Hide();
+        Engine.Run(0.5f);
+        Assert.True(main.Portrait.activeSelf || main.LandscapeGO.activeSelf);
+    }
+
+    [Fact]
     public void FeedbackSentAndFailingOffline()
     {
         Kit.OpenMap();
