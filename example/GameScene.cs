@@ -96,8 +96,6 @@ public static partial class Host
         player.moneyPlusBtn = AddButton("MoneyPlusBtn", money, player.OnClickPremPlus).gameObject;
 
         var pause = Part<UIPausePanel>("PausePanel", ui);
-        // Its confirmations open over it (queued behind a modal panel, they would wait for it).
-        pause.modal = false;
         AddText("Title", pause.transform, "game_pause");
         pause.musicToggle = AddToggle("Music", pause.transform, pause.ToggleMusic);
         pause.sfxToggle = AddToggle("Sfx", pause.transform, pause.ToggleSfx);

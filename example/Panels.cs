@@ -97,7 +97,7 @@ public static partial class Host
         rp.pimp = (RectTransform)Add<Image>("pimp", r).transform;
         rp.pimpMoveCurve = rp.pimpDethZoneCurve = new AnimationCurve();
         rp.closeBtn = Btn("close", r, rp.Hide);
-        Btn("roulette", map, rp.ShowQueue);
+        Btn("roulette", map, rp.Show);
 
         // the tasks, a row template under the list, the map's tasks button with its notice
         var tp = Panel<UIGameTaskPanel>("UIGameTaskPanel", map, "tasks");
@@ -125,7 +125,7 @@ public static partial class Host
         item.rewardTileText = AddText("title", item.rewardObj.transform, "reward");
         item.rewardCountText = AddText("count", item.rewardObj.transform);
         Btn("close", tp.transform, tp.Hide);
-        var warn = Btn("tasks", map, tp.ShowQueue).gameObject.AddComponent<UIGameTaskWarn>();
+        var warn = Btn("tasks", map, tp.Show).gameObject.AddComponent<UIGameTaskWarn>();
         warn.warn = Add<Image>("warn", warn.transform).gameObject;
 
         var ub = Panel<UIUnlockBonusPanel>("UIUnlockBonusPanel", map, "bonus_unlocked");
@@ -143,12 +143,12 @@ public static partial class Host
         SocialState(s, sp.OnClickLogin, sp.OnClickLogout);
         Add("userName", s, typeof(RectTransform), typeof(Text), typeof(UITextUserName));
         Btn("close", s, sp.Hide);
-        Btn("settings", map, sp.ShowQueue);
+        Btn("settings", map, sp.Show);
 
         var so = Panel<UISocialPanel>("UISocialPanel", map, "social");
         SocialState(so.transform, () => SocialManager.inst.Login(), () => SocialManager.inst.Logout());
         Btn("close", so.transform, so.Hide);
-        Btn("social", map, so.ShowQueue);
+        Btn("social", map, so.Show);
 
         var fp = Panel<UIFeedbackPanel>("UIFeedbackPanel", map, "feedback");
         fp.input = Add<InputField>("input", fp.transform);

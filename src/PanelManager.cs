@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Finds panels by their object's name, keeps the open modal panels in show order (the last one
-/// is in front) and the queue of panels waiting for them to close.
+/// is in front) and the queue of panels waiting for the queued ones to close.
 /// </summary>
 public static class PanelManager
 {
@@ -12,6 +12,11 @@ public static class PanelManager
     static List<UIBasePanel> _queue = new List<UIBasePanel>();
 
     public static bool focus { get { return front != null; } }
+
+    /// <summary>
+    /// A panel shown through ShowQueue is open; panels opened with Show do not hold the queue.
+    /// </summary>
+    public static bool queueFocus { get { return front != null && _open.Exists(p => p.inQueue); } }
 
     public static bool haveQueue { get { _queue.RemoveAll(p => p == null); return _queue.Count > 0; } }
 
@@ -49,11 +54,11 @@ public static class PanelManager
     }
 
     /// <summary>
-    /// Shows the next queued panel once no modal panel is open.
+    /// Shows the next queued panel once no queued panel is open.
     /// </summary>
     public static void ShowNext()
     {
-        if (!focus && haveQueue) _queue[0].Show();
+        if (!queueFocus && haveQueue) _queue[0].ShowQueue();
     }
 
     public static void Update()

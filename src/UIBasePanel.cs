@@ -22,6 +22,11 @@ public class UIBasePanel : MonoBehaviour
 
     public bool visible { get; protected set; }
 
+    /// <summary>
+    /// Shown through ShowQueue: later ShowQueue calls wait until it closes.
+    /// </summary>
+    public bool inQueue { get; private set; }
+
     Animator _animator;
     Vector3 _pivotShift;
     int _stateId;
@@ -65,7 +70,7 @@ public class UIBasePanel : MonoBehaviour
     {
         // Shown counts here even when a subclass has set visible false since.
         if (!_shown) return;
-        visible = _shown = false;
+        visible = _shown = inQueue = false;
         OnHide();
         PlayState("hide", () =>
         {
@@ -96,8 +101,12 @@ public class UIBasePanel : MonoBehaviour
     public void ShowQueue()
     {
         if (visible) return;
-        if (PanelManager.focus) PanelManager.Enqueue(this);
-        else Show();
+        if (PanelManager.queueFocus) PanelManager.Enqueue(this);
+        else
+        {
+            inQueue = true;
+            Show();
+        }
     }
 
     public void ShowSwap()

@@ -113,6 +113,8 @@ public class GameFlowTests : IDisposable
         while (!outSteps.visible) Assert.True(Program.Move(logic));
         Assert.Equal(new[] { "end" }, events);
         Assert.Equal("+" + Params.inst.stepsAddOfBuy, ((UIOutStepsPanel)outSteps).textCount.text);
+        Click("OutStepsPanel/BuyBtn");
+        Assert.True(PanelManager.GetPanel("MsgNoCoins").visible && outSteps.visible);
         GameSave.inst.AddPrem(Params.inst.priceSteps);
 
         Click("OutStepsPanel/BuyBtn");
@@ -167,7 +169,9 @@ public class GameFlowTests : IDisposable
         Assert.False(pause.musicToggle.isOn);
 
         Exp.PlayerData.SetFloat("life", 1);
-        Click("PausePanel/ResumeBtn");
+        Input.PressKey(KeyCode.Escape);
+        Engine.Step(0.1f);
+        Assert.Equal((1f, false), (Time.timeScale, pause.visible));
         Assert.True(Program.Move(logic));
         Click("PauseBtn");
         Click("PausePanel/ReplayBtn");

@@ -124,7 +124,7 @@ namespace Match3 {
                 RaiseEndGame();
                 UIBasePanel panel = PanelManager.GetPanel("OutStepsPanel");
                 if(panel)
-                    panel.ShowQueue();
+                    panel.Show();
             } else if(gf.analize.comboCount == 0) {
                 MixField();
             }
