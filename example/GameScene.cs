@@ -36,6 +36,10 @@ public static partial class Host
 
         var scoreBar = Part("ScoreBar", ui, typeof(UIScoreBar), typeof(EffectProc)).transform;
         Add<Slider>("Slider", scoreBar);
+        // the score, with a pulse each time it changes
+        var score = Part("Score", scoreBar, typeof(Text), typeof(UITextStat), typeof(Animator), typeof(UIStatAnimTrigger));
+        score.GetComponent<UITextStat>().statName = score.GetComponent<UIStatAnimTrigger>().statName = "t_score";
+        score.GetComponent<Animator>().AddState("trigger", 0.3f);
         foreach (var row in new[] { "Stars", "StarsActive" })
         {
             var stars = Add(row, scoreBar, typeof(RectTransform)).GetComponent<RectTransform>();
@@ -57,12 +61,7 @@ public static partial class Host
         req.tick = Add("Tick", req.transform, typeof(RectTransform), typeof(Image));
         Part<UIRequirementBar>("RequirementBar", ui).ReqItemPrefab = req;
 
-        var task = Engine.CreatePrefab("UITaskItem", typeof(RectTransform), typeof(UITaskItem)).GetComponent<UITaskItem>();
-        task.icon = Add<Image>("Icon", task.transform);
-        task.num = AddText("Num", task.transform);
-        task.done = Add("Done", task.transform, typeof(RectTransform));
-        task.fail = Add("Fail", task.transform, typeof(RectTransform));
-        SetField(Part<UITaskBar>("TaskBar", ui), "TaskPrefab", task);
+        SetField(Part<UITaskBar>("TaskBar", ui), "TaskPrefab", TaskItemPrefab());
 
         var popup = Part<UIPopupGameText>("PopupGameText", ui);
         popup.textObj = Add("Popup", popup.transform, typeof(RectTransform));
@@ -93,10 +92,11 @@ public static partial class Host
         var money = Add("Money", player.transform, typeof(RectTransform)).transform;
         Add<Image>("icon", money);
         player.moneyText = AddText("MoneyText", money);
+        player.moneyText.gameObject.AddComponent<UIPlayerDataText>().dataName = "prem";
         player.moneyPlusBtn = AddButton("MoneyPlusBtn", money, player.OnClickPremPlus).gameObject;
 
         var pause = Part<UIPausePanel>("PausePanel", ui);
-        AddText("Title", pause.transform, "game_pause");
+        PlainText("Title", pause.transform, "game_pause").gameObject.AddComponent<UILocalize>();
         pause.musicToggle = AddToggle("Music", pause.transform, pause.ToggleMusic);
         pause.sfxToggle = AddToggle("Sfx", pause.transform, pause.ToggleSfx);
         pause.fullscreenToggle = AddToggle("Fullscreen", pause.transform, pause.ToggleFullscreen);
@@ -119,7 +119,10 @@ public static partial class Host
         AddButton("BuyBtn", outSteps.transform, outSteps.OnBuyStepsClick);
         AddButton("CloseBtn", outSteps.transform, outSteps.OnClickClose);
 
+        // the friends' strip beside the result, not a panel in front
         gameUI.SocialPanel = Part<UISocialPanel>("SocialPanel", ui);
+        gameUI.SocialPanel.modal = false;
+        Confirm("ExitConfirmPanel", ui, "exit_confirm");
 
         var summary = Part<UISammaryPanel>("SummaryPanel", ui);
         summary.winPanel = ResultPanel("WinPanel", summary, "game_win", true);
@@ -135,7 +138,7 @@ public static partial class Host
         {
             var bonus = Part<UIBonusTip>(type.ToString(), tip.bonuses);
             bonus.itemType = type;
-            bonus.toggle = AddToggle("Toggle", bonus.transform, bonus.OnToggle);
+            bonus.toggle = AddToggle(type.ToString(), bonus.transform, bonus.OnToggle);
         }
         AddButton("PlayBtn", tip.transform, tip.OnPlayClick);
 
@@ -144,6 +147,17 @@ public static partial class Host
         BuildModeParts(ui);
         field.SetActive(true);
         ui.gameObject.SetActive(true);
+    }
+
+    // A level goal: its icon and number, done or not.
+    static UITaskItem TaskItemPrefab()
+    {
+        var task = Engine.CreatePrefab("UITaskItem", typeof(RectTransform), typeof(UITaskItem)).GetComponent<UITaskItem>();
+        task.icon = Add<Image>("Icon", task.transform);
+        task.num = AddText("Num", task.transform);
+        task.done = Add("Done", task.transform, typeof(RectTransform));
+        task.fail = Add("Fail", task.transform, typeof(RectTransform));
+        return task;
     }
 
     static UILevelResultWin ResultPanel(string name, UISammaryPanel summary, string title, bool win)
@@ -163,6 +177,9 @@ public static partial class Host
             SetField(panel, "stars", stars);
             SetField(panel, "rewardCountText", AddText("Reward", Add("RewardBox", tr, typeof(RectTransform)).transform));
             panel.showStarsDelay = 0.5f;
+            var total = AddText("Total", tr).gameObject.AddComponent<UITextCounter>();
+            total.statName = "t_score";
+            total.playOnStart = true;
             AddButton("NextBtn", tr, summary.OnNextClick);
         }
         else AddButton("ReplayBtn", tr, summary.OnReplayClick);

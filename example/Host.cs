@@ -13,6 +13,7 @@ public static partial class Host
         // A program's start: fresh tuning values, the levels not loaded yet.
         Params.inst = new Params();
         LevelManager.inst = new LevelManager();
+        ADManager.inst = new ADManager();
         Engine.Reset();
         Engine.RegisterScene("Preloader", () => BuildPreloader());
         Engine.RegisterScene("Map", () => BuildMap());
@@ -27,11 +28,11 @@ public static partial class Host
     static partial void BuildPreloader();
     static partial void BuildMap();
     static partial void BuildGame();
-    // MsgNoCoins, ExitConfirmPanel, UIMsgPanel, UIWaitPanel: on a canvas that lives across scenes
+    // the online services, and MsgNoCoins on a canvas that lives across scenes
     static partial void BuildCommonPanels();
     // the level modes' screen parts (UIPyramid, UISfinksLogic, UIRockLogic, UITotemLogic,
     // UIIndiaManLogic) and the boosters' drag and drop, under the game's canvas
     static partial void BuildModeParts(Transform gameCanvas);
-    // the map's roulette, tasks, settings, social, feedback and support panels
+    // the map's messages, roulette, tasks, settings, social, feedback and support panels
     static partial void BuildMapPanels(Transform map);
 }

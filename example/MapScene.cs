@@ -74,7 +74,7 @@ public static partial class Host
         {
             var level = Part<UIMapLevel>("Level", map.levels);
             ((RectTransform)level.transform).anchoredPosition = new Vector2(i % 2 == 0 ? -150 : 150, -500 + i * levelStep);
-            AddButton("button", level.transform, level.OnClick);
+            AddButton("level " + (i + 1), level.transform, level.OnClick);
             level.current = Add("current", level.transform);
             level.disabled = Add("disabled", level.transform, typeof(Animator));
             level.disabled.GetComponent<Animator>().AddState("unlock", 1f);
@@ -94,7 +94,6 @@ public static partial class Host
         main.Landscape = Add("Landscape", main.transform, typeof(RectTransform));
         main.Portrait = Add("Portrait", main.transform, typeof(RectTransform));
         main.MobileLandscape = Add("MobileLandscape", main.transform, typeof(RectTransform));
-        Part<UILockBtn>("rouletteLock", main.Portrait.transform).isRoulette = true;
         Part<UILockBtn>("chestLock", main.Portrait.transform).isChest = true;
 
         var player = Part<UIPlayerPanel>("PlayerPanel", canvas);
@@ -104,7 +103,11 @@ public static partial class Host
         player.moneyText = AddText("moneyText", money.transform);
         player.moneyText.gameObject.AddComponent<UIPlayerDataText>().dataName = "prem";
         player.moneyPlusBtn = AddButton("moneyPlusBtn", money.transform, player.OnClickPremPlus).gameObject;
-        AddText("lifeText", player.transform).gameObject.AddComponent<UIPlayerDataText>().dataName = "life";
+        var lives = Part<UILifeBinding>("lives", player.transform);
+        lives.life = Add<Image>("life", lives.transform).gameObject;
+        lives.unlim = Add<Image>("unlim", lives.transform).gameObject;
+        AddText("lifeText", lives.life.transform).gameObject.AddComponent<UIPlayerDataText>().dataName = "life";
+        Part<UIGotLifeTime>("lifeTime", player.transform).gameObject.AddComponent<Text>();
         player.lifePlusBtn = AddButton("lifePlusBtn", player.transform, player.OnClickLifePlus).gameObject;
         player.menuBtn = AddButton("menuBtn", player.transform, player.OnClickExit).gameObject;
 
@@ -133,6 +136,7 @@ public static partial class Host
         }
         AddButton("close", coins.transform, coins.Hide);
 
+        Confirm("ExitConfirmPanel", canvas, "exit_confirm");
         BuildMapPanels(canvas);
         map.taskPanel = root.GetComponentInChildren<UIGameTaskPanel>(true);
         root.SetActive(true);
@@ -154,6 +158,8 @@ public static partial class Host
         for (int i = 0; i < mode.mods.Length; i++) mode.mods[i] = Add("mode" + i, mode.transform, typeof(RectTransform));
         SetField(panel, "gameMode", mode);
         SetField(panel, "rewardCountText", AddText("count", Add("reward", panel.transform, typeof(RectTransform)).transform));
+        var goals = Add("goals", panel.transform, typeof(RectTransform), typeof(GridLayoutGroup));
+        SetField(goals.AddComponent<UITaskBar>(), "TaskPrefab", TaskItemPrefab());
 
         panel.bonuses = Add<RectTransform>("bonuses", panel.transform);
         var types = new[] { ItemManager.ItemType.Steps, ItemManager.ItemType.Firework, ItemManager.ItemType.Bomb };
@@ -174,16 +180,16 @@ public static partial class Host
         };
     }
 
-    static bool InScene(string name)
+    public static bool InScene(string name)
     {
         return SceneManager.GetActiveScene().name == name;
     }
 
     /// <summary>
     /// The game's start as a player goes through it: the preloader, the start comics on the first
-    /// run, the map, level 1's start panel and Play; true once the level is loaded.
+    /// run, and the map; true once the map is shown.
     /// </summary>
-    public static bool StartFromPreloader(TextWriter o, Func read)
+    public static bool StartFromPreloader(TextWriter o)
     {
         Setup();
         SceneManager.LoadScene("Preloader");
@@ -199,32 +205,42 @@ public static partial class Host
             o.WriteLine("start comics");
             GameController.GotoMap();
         }
-        if (!Engine.RunUntil(() => InScene("Map") && UIPlayerPanel.current && UIPlayerPanel.current.visible, 10)) return false;
-        o.WriteLine("map: {0} levels, current level {1}, coins {2}, lives {3}", LevelManager.inst.countLevels, GameSave.inst.currentLevel + 1,
-            GameSave.inst.numPrem, GameSave.inst.numLife);
-        // The player's clicks on the map's buttons ("click name", "wait seconds"), until another line.
-        for (var line = read(); line != null && (line.StartsWith("click ") || line.StartsWith("wait ")); line = read())
-        {
-            var name = line.Substring(5).Trim();
-            bool wait = line.StartsWith("wait ");
-            var front = PanelManager.front;
-            var button = wait ? null : (front ? front.GetComponentsInChildren<Button>() : new Button[0])
-                .Concat(Object.FindObjectsOfType<Button>()).FirstOrDefault(b => b.name == name);
-            if (button) button.Click();
-            Engine.Run(wait ? float.Parse(name) : 1);
-            front = PanelManager.front;
-            o.WriteLine("{0}{1}: coins {2}, lives {3}{4}", line, button || wait ? "" : " (no such button)", GameSave.inst.numPrem,
-                GameSave.inst.numLife, front ? ", " + front.name + string.Concat(front.GetComponentsInChildren<Text>().Select(t => " [" + t.text + "]")) : "");
-        }
+        return Engine.RunUntil(() => InScene("Map") && UIPlayerPanel.current && UIPlayerPanel.current.visible, 10);
+    }
 
-        MapUI.current.levels.GetChild(0).GetComponentInChildren<Button>().Click();
-        var panel = UIStartLevelPanel.current;
-        if (!Engine.RunUntil(() => panel.visible, 2)) return false;
-        o.WriteLine("start panel: {0}", panel.transform.Find("levelText").GetComponent<Text>().text);
-        panel.showElements[0].GetComponent<Button>().Click();
-        if (!Engine.RunUntil(() => InScene("Game") && Level.current, 10)) return false;
-        Engine.Step(0.1f);
-        o.WriteLine("game: level {0}", LevelManager.inst.selectLevel + 1);
-        return true;
+    /// <summary>
+    /// The player on the map: command lines until one leaves the map (true) or the input ends
+    /// after a level was played, or the exit is confirmed (false). Any other line, or the end of
+    /// the input before any level, opens the current level's start panel and plays it.
+    /// </summary>
+    public static bool OnMap(Func read, TextWriter o, bool played)
+    {
+        Engine.Run(0.5f);
+        Status(string.Format("map: {0} levels, current level {1}", LevelManager.inst.countLevels, GameSave.inst.currentLevel + 1), o);
+        for (var line = read(); ; line = read())
+        {
+            if (line != null && Command(line, o))
+            {
+                if (!InScene("Map") || Application.isQuitRequested) return !Application.isQuitRequested;
+                continue;
+            }
+            if (line == null && played) return false;
+            var panel = UIStartLevelPanel.current;
+            var front = PanelManager.front;
+            if (front && front != panel) Status(string.IsNullOrEmpty(line) ? "play (refused)" : line + " (refused)", o);
+            else
+            {
+                if (!panel.visible) MapUI.current.levels.GetChild(GameSave.inst.currentLevel).GetComponentInChildren<Button>().Click();
+                if (Engine.RunUntil(() => panel.visible, 2))
+                {
+                    Engine.Run(0.5f);
+                    o.WriteLine("start panel: {0}", Describe(panel));
+                    panel.showElements[0].GetComponent<Button>().Click();
+                    if (Engine.RunUntil(() => InScene("Game") && Level.current, 10)) return true;
+                }
+                Status("the level did not start", o);
+            }
+            if (line == null) return false;
+        }
     }
 }

@@ -82,6 +82,7 @@ public static partial class Host
     public static bool DropBooster(ItemManager.ItemType type, Index cell)
     {
         var booster = Array.Find(UnityEngine.Object.FindObjectsOfType<UIBonusDragAndDrop>(), b => b.itemType == type);
+        if (!booster) return false;
         booster.OnBeginDrag();
         return booster.OnDrop(cell);
     }

@@ -56,19 +56,17 @@ public static partial class Host
         var canvas = Add("CommonCanvas", null, typeof(RectTransform), typeof(Canvas));
         canvas.SetActive(false);
         UnityEngine.Object.DontDestroyOnLoad(canvas);
-        var t = canvas.transform;
-        Confirm("MsgNoCoins", t, "no_coins");
-        Confirm("ExitConfirmPanel", t, "exit_confirm");
-        var msg = Panel<UIMsgPanel>("UIMsgPanel", t);
-        msg._tileText = AddText("title", msg.transform, "MSG");
-        msg._msgText = AddText("msg", msg.transform, "MSG");
-        Btn("ok", msg.transform, msg.Hide);
-        AddText("text", Panel<UIWaitPanel>("UIWaitPanel", t).transform, "wait");
+        Confirm("MsgNoCoins", canvas.transform, "no_coins");
         canvas.SetActive(true);
     }
 
     static partial void BuildMapPanels(Transform map)
     {
+        var msg = Panel<UIMsgPanel>("UIMsgPanel", map);
+        msg._tileText = AddText("title", msg.transform, "MSG");
+        msg._msgText = AddText("msg", msg.transform, "MSG");
+        Btn("ok", msg.transform, msg.Hide);
+        AddText("text", Panel<UIWaitPanel>("UIWaitPanel", map).transform, "wait");
         Add("GameTaskManager", null, typeof(GameTaskManager));
         Add("TutorialMan", null, typeof(TutorialMan));
 
@@ -97,7 +95,8 @@ public static partial class Host
         rp.pimp = (RectTransform)Add<Image>("pimp", r).transform;
         rp.pimpMoveCurve = rp.pimpDethZoneCurve = new AnimationCurve();
         rp.closeBtn = Btn("close", r, rp.Hide);
-        Btn("roulette", map, rp.Show);
+        // locked until the level or the task that unlocks it
+        Part<UILockBtn>("lock", Btn("roulette", map, rp.Show).transform).isRoulette = true;
 
         // the tasks, a row template under the list, the map's tasks button with its notice
         var tp = Panel<UIGameTaskPanel>("UIGameTaskPanel", map, "tasks");
@@ -124,6 +123,9 @@ public static partial class Host
         item.rewardGetBtn.onClick.AddPersistentListener(item, "OnClickReciveBtn");
         item.rewardTileText = AddText("title", item.rewardObj.transform, "reward");
         item.rewardCountText = AddText("count", item.rewardObj.transform);
+        var editorLevel = Add<InputField>("level", tp.transform);
+        editorLevel.onEndEdit.AddListener(tp.OnEndIditInputLevel);
+        SetField(tp, "editorInputLevel", editorLevel);
         Btn("close", tp.transform, tp.Hide);
         var warn = Btn("tasks", map, tp.Show).gameObject.AddComponent<UIGameTaskWarn>();
         warn.warn = Add<Image>("warn", warn.transform).gameObject;
@@ -140,6 +142,7 @@ public static partial class Host
         sp.fullscreenToggle = Tog("fullscreen", s, sp.ToggleFullscreen);
         Btn("reset_save", s, sp.ResetSave);
         Btn("language", s, sp.ChangeLanguage);
+        Add<InputField>("level", s).onEndEdit.AddListener(sp.Editor_OnEndEditCurrLevel);
         SocialState(s, sp.OnClickLogin, sp.OnClickLogout);
         Add("userName", s, typeof(RectTransform), typeof(Text), typeof(UITextUserName));
         Btn("close", s, sp.Hide);

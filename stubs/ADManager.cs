@@ -1,5 +1,5 @@
-// Stand-in for the rewarded-video ad service: no ad network can be had here, so no video is
-// ready unless the host says one is (videosReady); a video shown ends after videoLength seconds
+// Stand-in for the rewarded-video ad service: no ad network can be had here. Like a network that
+// has loaded one, it has a video ready (videosReady); a video shown ends after videoLength seconds
 // of game time and then gives its reward.
 using System;
 
@@ -7,7 +7,7 @@ public class ADManager
 {
     public static ADManager inst = new ADManager();
 
-    public int videosReady;
+    public int videosReady = 1;
     public float videoLength = 30;
 
     public bool HasRewardedVideo()

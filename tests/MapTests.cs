@@ -12,8 +12,8 @@ public class MapTests
     {
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "map-tests", Path.GetRandomFileName());
         MapUI.ResetStatic();
-        ADManager.inst.videosReady = 0;
         Host.Setup();
+        ADManager.inst.videosReady = 0;
         Engine.throwExceptions = true;
         LevelManager.inst.LoadFromCash();
         for (int i = 0; i < passed; i++)

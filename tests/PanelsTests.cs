@@ -75,13 +75,13 @@ public class RouletteTests
     {
         Kit.OpenMap();
         var main = Object.FindObjectOfType<UIMapMainPanel>();
-        Assert.True(Kit.Shown(main, "Portrait/rouletteLock") && Kit.Shown(main, "Portrait/chestLock"));
+        Assert.True(Kit.Shown(MapUI.current, "roulette/lock") && Kit.Shown(main, "Portrait/chestLock"));
         RewardData.AcceptReward(RewardType.UnlockRoulette, 1);
         RewardData.AcceptReward(RewardType.UnlockChest, 1);
         SceneManager.LoadScene("Map");
         Engine.Run(0.5f);
         main = Object.FindObjectOfType<UIMapMainPanel>();
-        Assert.False(Kit.Shown(main, "Portrait/rouletteLock") || Kit.Shown(main, "Portrait/chestLock"));
+        Assert.False(Kit.Shown(MapUI.current, "roulette/lock") || Kit.Shown(main, "Portrait/chestLock"));
 
         GameSave.inst.FailLevel(0, 0);
         RewardData.AcceptReward(RewardType.Coins, 40);

@@ -106,6 +106,8 @@ public class InputField : Selectable {
     [SerializeField] string _text = string.Empty;
 
     public string text { get => _text; set => _text = value ?? string.Empty; }
+
+    [field: SerializeField] public UnityEvent<string> onEndEdit { get; set; } = new();
 }
 
 public class LayoutElement : UIBehaviour {
