@@ -221,7 +221,7 @@ public static partial class Host
         {
             if (line != null && Command(line, o))
             {
-                if (!InScene("Map") || Application.isQuitRequested) return !Application.isQuitRequested;
+                if (!InScene("Map") || Application.isQuitRequested) return true;
                 continue;
             }
             if (line == null && played) return false;

@@ -40,10 +40,9 @@ public static class Program
             o.WriteLine("the level did not start{0}", level > 0 ? " (past the free levels the full version is needed, or no lives are left)" : "");
             return false;
         }
-        bool played = false;
-        while (!Application.isQuitRequested && (Host.InScene("Game") ? PlayLevel(read, o, ref played) : Host.InScene("Map") && Host.OnMap(read, o, played)))
-        {
-        }
+        bool played = false, more = true;
+        while (more && !Application.isQuitRequested)
+            more = Host.InScene("Game") ? PlayLevel(read, o, ref played) : Host.InScene("Map") && Host.OnMap(read, o, played);
         if (!played) o.WriteLine("no result");
         return played;
     }
@@ -67,7 +66,10 @@ public static class Program
             Engine.RunUntil(() => Ready(logic) || PanelManager.front, 120, kDt);
             var front = PanelManager.front;
             if (!result && (front == summary.winPanel || front == summary.losePanel))
-                result = played = PrintResult((UILevelResultWin)front, o);
+            {
+                result = played = true;
+                PrintResult((UILevelResultWin)front, o);
+            }
             var line = read();
             if (line != null && Host.Command(line, o)) continue;
             if (front == outSteps && string.IsNullOrEmpty(line))
@@ -119,7 +121,7 @@ public static class Program
         return cells.All(c => f.IndexToItr(c) >= 0);
     }
 
-    static bool PrintResult(UILevelResultWin panel, TextWriter o)
+    static void PrintResult(UILevelResultWin panel, TextWriter o)
     {
         Engine.Run(3, kDt);
         var tr = panel.transform;
@@ -127,7 +129,6 @@ public static class Program
         o.WriteLine("result: {0} ({1}, {2})", stars ? "win" : "lose", Value(tr, "Title"), Value(tr, "Level"));
         o.WriteLine("score {0}, stars {1}, reward {2}", Value(tr, "ScoreBox/Score") ?? GameStatistic.inst.GetStatValue("t_score").ToString(),
             stars ? stars.Cast<Transform>().Count(s => s.gameObject.activeSelf) : 0, Value(tr, "RewardBox/Reward") ?? "0");
-        return true;
     }
 
     /// <summary>
