@@ -43,6 +43,13 @@ public class GameFlowTests : IDisposable
         return UnityEngine.Object.FindObjectOfType<Match3Logic>();
     }
 
+    // The level's first input line cuts its steps to 5, too few for its goal.
+    static string FiveSteps()
+    {
+        Level.current.stepsReq.needVal = 5;
+        return null;
+    }
+
     [Fact]
     public void FirstPossibleMovesWinLevelOneSavingStarsAndOpeningTheNext()
     {
@@ -72,7 +79,7 @@ public class GameFlowTests : IDisposable
         NewSave();
         var output = new StringWriter();
 
-        Assert.True(Program.Play(2, () => null, output));
+        Assert.True(Program.Play(2, FiveSteps, output));
 
         Assert.Contains("out of steps", output.ToString());
         Assert.True(GameUI.current.SummaryPanel.losePanel.visible);
@@ -90,7 +97,7 @@ public class GameFlowTests : IDisposable
         GameSave.inst.FailLevel(1, 0);
         GameSave.inst.AddPrem(100);
         Engine.Step(0.1f);
-        Assert.True(Program.Play(2, () => null, new StringWriter()));
+        Assert.True(Program.Play(2, FiveSteps, new StringWriter()));
 
         Click("SummaryPanel/LosePanel/ReplayBtn");
         var tip = (UIBonusTipPanel)PanelManager.GetPanel("TipBonusPanel");
@@ -99,13 +106,14 @@ public class GameFlowTests : IDisposable
         Click("TipBonusPanel/PlayBtn");
         Reloaded();
         Engine.Run(0.5f);
-        Assert.Equal(10, (int)Level.current.stepsReq.needVal);
+        Assert.Equal(LevelManager.inst.levels[1].steps + 5, (int)Level.current.stepsReq.needVal);
     }
 
     [Fact]
     public void BuyingStepsResumesTheGame()
     {
         var logic = Start(2);
+        FiveSteps();
         var outSteps = PanelManager.GetPanel("OutStepsPanel");
         var events = new List<string>();
         logic.EndGameEvent += () => events.Add("end");

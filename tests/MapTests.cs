@@ -207,8 +207,8 @@ public class MapTests
     [Fact]
     public void LicenceRefusesLevelsPastTheFreeOnes()
     {
-        NewGame(2);
-        Params.inst.freeLevels = 2;
+        NewGame(Params.inst.freeLevels);
+        Assert.True(LevelManager.inst.countLevels > Params.inst.freeLevels);
         OpenMap();
         MapUI.current.SelectLevel(Params.inst.freeLevels, null);
         Engine.Run(0.5f);

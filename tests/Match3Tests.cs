@@ -213,7 +213,7 @@ public class Match3Tests
         LevelManager.inst.LoadFromCash();
         var levels = LevelManager.inst.levels;
 
-        Assert.Equal(new[] { 0, 0, 0, 2, 3, 4, 5, 7, 9, 0 }, levels.Select(l => l.mode));
+        Assert.Equal(new[] { 0, 0, 0, 2, 3, 4, 5, 7, 9, 0, 0 }, levels.Select(l => l.mode));
         Assert.Equal(Enumerable.Range(0, levels.Count), levels.Select(l => l.index));
         Assert.Equal(new[] { 2 }, levels.Select((l, i) => l.garbage != null ? i : -1).Where(i => i >= 0));
         Assert.Equal(new[] { 0, 1, 1, 2, 3 }, new[] { 0, 600, 999, 1000, 5000 }.Select(levels[0].GetStarsByScore));
