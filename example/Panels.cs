@@ -75,7 +75,7 @@ public static partial class Host
         // the roulette: eight sectors, the prizes in their order on the wheel
         var pm = Add("PrizeManager", null, typeof(PrizeManager)).GetComponent<PrizeManager>();
         pm.listPrize = new List<PrizeManager.Prize>();
-        foreach (var row in "coins50 Coins 50 100,life Life 1 80,steps Steps 1 80,coins100 Coins 100 50,mix Mix 1 80,unlim LifeUnlim 30 20,bomb Bomb 1 60,firework Firework 1 60".Split(','))
+        foreach (var row in "coins50 Coins 50 100,life Life 1 80,steps Steps 1 80,bailer Bailer 1 50,mix Mix 1 80,unlim LifeUnlim 30 20,bomb Bomb 1 60,firework Firework 1 60".Split(','))
         {
             var c = row.Split(' ');
             var reward = new RewardData { type = Enum.Parse<RewardType>(c[1]), count = int.Parse(c[2]) };

@@ -88,6 +88,10 @@ public class RewardData
             case RewardType.FireworkGame:
                 ItemManager.inst.AddItem(ItemManager.ItemType.FireworkGame, count);
                 break;
+
+            case RewardType.Bailer:
+                ItemManager.inst.AddItem(ItemManager.ItemType.Bailer, count);
+                break;
         }
     }
 }

@@ -14,5 +14,6 @@ public enum RewardType
     Broom,
     Boer,
     Bomb,
-    FireworkGame
+    FireworkGame,
+    Bailer
 }
