@@ -208,9 +208,10 @@ public class GameSave
         SaveIfDirty();
     }
 
+    // level as shown, from 1
     public void Debug_SetCurrLevel(int level)
     {
-        PlayerData.SetFloat("level", level);
+        PlayerData.SetFloat("level", level - 1);
     }
 
     public static void SetData(string key, bool value) { PlayerData.SetBool(key, value); }

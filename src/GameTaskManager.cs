@@ -46,6 +46,18 @@ public class GameTaskManager : MonoBehaviour
     {
         inst = this;
         _tasks = JsonUtility.FromJson<TaskList>(Resources.Load<TextAsset>("Tasks").text).tasks;
+        _tasks.ForEach(t => GameStatistic.inst.RegisterCallback(t.stat ?? "", OnStat));
+    }
+
+    void OnDestroy()
+    {
+        _tasks.ForEach(t => GameStatistic.inst.UnregisterCallback(t.stat ?? "", OnStat));
+    }
+
+    // A statistic a task counts changed: the warn marker follows.
+    void OnStat(float value)
+    {
+        RefreshNotify();
     }
 
     // The map opens: the first task completed since the last visit gets the complete animation.

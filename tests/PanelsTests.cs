@@ -93,7 +93,6 @@ public class RouletteTests
         GameSave.inst.Debug_SetCurrLevel(999);
         foreach (var item in System.Enum.GetValues<ItemManager.ItemType>())
         {
-            if (item == ItemManager.ItemType.Bailer) continue;
             int had = ItemManager.inst.GetCount(item);
             RewardData.AcceptReward(System.Enum.Parse<RewardType>(item.ToString()), 2);
             Assert.Equal(had + 2, ItemManager.inst.GetCount(item));
@@ -109,7 +108,7 @@ public class TaskTests
         Kit.OpenMap();
         var tp = Kit.Open<UIGameTaskPanel>("tasks");
         var rows = tp.Container.GetComponentsInChildren<UIGameTaskItem>();
-        Assert.Equal(6, rows.Length);
+        Assert.Equal(9, rows.Length);
         Assert.Equal("Complete level 1", Kit.Text(rows[0], "descr"));
         Assert.Equal("0/3", Kit.Text(rows[1], "progress"));
         Assert.False(Kit.Shown(rows[0], "reward/get"));
@@ -131,7 +130,19 @@ public class TaskTests
         Assert.False(tp.visible);
         Assert.False(GameSave.GetData("roulettet_lock", true));
         Assert.False(GameTaskManager.inst.isNotify);
-        Assert.Equal(5, GameTaskManager.inst.GetTaskList(GameSave.inst.currentLevel).Count);
+        Assert.Equal(8, GameTaskManager.inst.GetTaskList(GameSave.inst.currentLevel).Count);
+    }
+
+    [Fact]
+    public void TheSpinThatCompletesATaskShowsTheWarn()
+    {
+        Kit.OpenMap();
+        var warn = MapUI.current.transform.Find("tasks/warn").gameObject;
+        GameStatistic.SendVar(StatID.SpinRoulette, 2);
+        Assert.False(warn.activeSelf);
+        Kit.Click(Kit.Open<UIRoulettePanel>("roulette"), "free_spin");
+        Engine.Run(11);
+        Assert.True(warn.activeSelf);
     }
 }
 
@@ -154,11 +165,13 @@ public class SettingsTests
     }
 
     [Fact]
-    public void ResetSaveStartsOver()
+    public void LevelFieldAndResetSave()
     {
         Kit.OpenMap();
-        GameSave.inst.Debug_SetCurrLevel(4);
-        GameSave.inst.AddPrem(100);
+        Kit.Open<UISettingsPanel>("settings").Editor_OnEndEditCurrLevel("4");
+        Engine.Run(3);
+        Assert.Equal(3, GameSave.inst.currentLevel);
+        Assert.True(Kit.Shown(MapUI.current.levels.GetChild(3), "current"));
         var sp = Kit.Open<UISettingsPanel>("settings");
         Kit.Click(sp, "reset_save");
         Engine.Run(3);
