@@ -94,7 +94,7 @@ public class InputTests : IDisposable
             "click lifePlusBtn", "click video", "wait 31");
 
         Assert.Contains("click OkBtn: coins 0, lives 4\nlevel 1", text);
-        Assert.Matches("map: 10 levels, current level 1: coins 0, lives 4 \\(29:[0-5][0-9]\\)", text);
+        Assert.Matches("map: 11 levels, current level 1: coins 0, lives 4 \\(29:[0-5][0-9]\\)", text);
         Assert.Contains("wait 31: coins 0, lives 5 (Full)", text);
     }
 
