@@ -17,7 +17,7 @@ public static partial class Host
             .FirstOrDefault(c => c.name == name && c.IsActive() && !c.GetComponentInChildren<UILockBtn>());
     }
 
-    public static bool Loading
+    static bool Loading
     {
         get { return UILoadingPanel.inst.transform.Find("panel").gameObject.activeSelf; }
     }
@@ -67,9 +67,12 @@ public static partial class Host
         }
         Engine.Run(wait);
         Engine.RunUntil(() => !Loading, 10);
-        var main = Object.FindObjectOfType<UIMapMainPanel>();
         if (words[0] == "rotate")
-            note = string.Format(" ({0}x{1}{2})", Screen.width, Screen.height, main ? ", main panel " + main.transform.Cast<Transform>().First(t => t.gameObject.activeSelf).name : "");
+        {
+            var main = Object.FindObjectOfType<UIMapMainPanel>();
+            var layout = main ? main.transform.Cast<Transform>().FirstOrDefault(t => t.gameObject.activeSelf) : null;
+            note = string.Format(" ({0}x{1}{2})", Screen.width, Screen.height, layout ? ", main panel " + layout.name : "");
+        }
         Status(line + note + (Application.isQuitRequested ? " (the game quits)" : ""), o);
         return true;
     }
@@ -87,8 +90,12 @@ public static partial class Host
 
     public static string Describe(Component panel)
     {
-        var texts = panel.GetComponentsInChildren<Text>().Select(t => t.transform.parent.GetComponent<UITaskItem>()
-            ? " [goal " + t.transform.parent.GetComponent<UITaskItem>().icon.sprite.name + " " + t.text + "]" : " [" + t.text + "]");
-        return panel.name + string.Concat(texts) + string.Concat(panel.GetComponentsInChildren<Toggle>().Where(t => !t.group).Select(t => " " + t.name + (t.isOn ? " on" : " off")));
+        string label(Text t)
+        {
+            var goal = t.transform.parent.GetComponent<UITaskItem>();
+            return goal ? " [goal " + goal.icon.sprite.name + " " + t.text + "]" : " [" + t.text + "]";
+        }
+        return panel.name + string.Concat(panel.GetComponentsInChildren<Text>().Select(label))
+            + string.Concat(panel.GetComponentsInChildren<Toggle>().Where(t => !t.group).Select(t => " " + t.name + (t.isOn ? " on" : " off")));
     }
 }
