@@ -9,12 +9,12 @@ using UnityEngine.UI;
 /// </summary>
 public static partial class Host
 {
-    // What a finger can reach: with a modal panel in front only its controls, and nothing under a shown lock.
+    // What a finger can reach: with a modal panel in front only its controls, nothing under a shown lock, nothing not interactable.
     static T Touchable<T>(string name) where T : Selectable
     {
         var front = PanelManager.front;
         return (front ? front.GetComponentsInChildren<T>() : Object.FindObjectsOfType<T>())
-            .FirstOrDefault(c => c.name == name && c.IsActive() && !c.GetComponentInChildren<UILockBtn>());
+            .FirstOrDefault(c => c.name == name && c.IsActive() && c.interactable && !c.GetComponentInChildren<UILockBtn>());
     }
 
     static bool Loading
@@ -40,16 +40,12 @@ public static partial class Host
                 break;
             case "toggle":
                 var toggle = Touchable<Toggle>(name);
-                if (toggle) toggle.isOn = !toggle.isOn;
+                if (toggle) toggle.Click();
                 else note = " (no such toggle in reach)";
                 break;
             case "type":
                 var field = words.Length == 3 ? Touchable<InputField>(words[1]) : null;
-                if (field)
-                {
-                    field.text = words[2];
-                    field.onEndEdit.Invoke(words[2]);
-                }
+                if (field) field.EndEdit(words[2]);
                 else note = " (no such field in reach)";
                 break;
             case "wait":

@@ -230,7 +230,13 @@ public static partial class Host
             if (front && front != panel) Status(string.IsNullOrEmpty(line) ? "play (refused)" : line + " (refused)", o);
             else
             {
-                if (!panel.visible) MapUI.current.levels.GetChild(GameSave.inst.currentLevel).GetComponentInChildren<Button>().Click();
+                if (!panel.visible)
+                {
+                    // as a player waits for a new level's unlock before tapping it
+                    var level = MapUI.current.levels.GetChild(GameSave.inst.currentLevel);
+                    Engine.RunUntil(() => level.GetComponentInChildren<UIMapLevel>().enabledLevel, 10);
+                    level.GetComponentInChildren<Button>().Click();
+                }
                 if (Engine.RunUntil(() => panel.visible, 2))
                 {
                     Engine.Run(0.5f);

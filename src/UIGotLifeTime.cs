@@ -18,10 +18,8 @@ public class UIGotLifeTime : MonoBehaviour
     {
         if (GameSave.inst.IsUnlimitLife())
         {
-            // Only minutes and seconds are shown, so the hours of a longer unlimited period do not
-            // appear.
             TimeSpan timeLeft = GameSave.inst.unlimTimeLife - GameController.timeNow;
-            target.text = string.Format("{0:d2}:{1:d2}", timeLeft.Minutes, timeLeft.Seconds);
+            target.text = msToTime((int)timeLeft.TotalMilliseconds);
         }
         else if (GameSave.inst.timeNextLife > 0)
         {

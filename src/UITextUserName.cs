@@ -12,9 +12,9 @@ public class UITextUserName : MonoBehaviour
     }
     void OnEnable ()
     {
-        // This subscribes only while enabled, so name changes made while hidden are missed until
-        // Start runs or the next change arrives.
+        // Subscribes only while enabled, so the current name is shown again on each enable.
         UsersController.OnChangeUserEvent += OnChangeUserName;
+        OnChangeUserName(UsersController.currentUserName);
     }
 
     void OnDisable()

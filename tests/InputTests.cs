@@ -59,16 +59,28 @@ public class InputTests : IDisposable
     [Fact]
     public void AWinLeadsThroughNextToTheNextLevelsStartPanelWithItsGoalsAndABonusTakenIn()
     {
-        var text = Run(0, "rotate", "click level 1", "click play", "win", "click NextBtn", "toggle Steps");
+        var text = Run(0, "rotate", "click level 1", "toggle Bomb", "click play", "win", "click NextBtn", "toggle Steps");
 
         Assert.Contains("rotate (1280x720, main panel MobileLandscape)", text);
         Assert.Contains("click level 1: coins 0, lives 5 (Full), StartLevelPanel [Level 1] [30] [goal t_score", text);
+        // the bomb is locked on level 1: its toggle takes no tap
+        Assert.Matches("toggle Bomb \\(no such toggle in reach\\): .* Bomb on\n", text);
         Assert.Contains("click NextBtn: coins 30, lives 5 (Full), StartLevelPanel [Level 2]", text);
         Assert.Contains("toggle Steps: coins 0, lives 5 (Full), StartLevelPanel [Level 2]", text);
         Assert.Contains("Steps off", text.Split('\n').Last(l => l.StartsWith("toggle Steps")));
         // the end of input after a level ends the run on the map
         Assert.Equal("Map", SceneManager.GetActiveScene().name);
         Assert.Equal(1, ItemManager.inst.GetCount(ItemManager.ItemType.Steps));
+    }
+
+    [Fact]
+    public void TheMapsDefaultPlayWaitsForTheNewLevelsUnlock()
+    {
+        var text = Run(1, "win", "click CloseBtn", "click ok", "click close", "play");
+
+        Assert.DoesNotContain("the level did not start", text);
+        Assert.Contains("start panel: StartLevelPanel [Level 2]", text);
+        Assert.Contains("level 2, 20 steps", text);
     }
 
     [Fact]
@@ -101,9 +113,13 @@ public class InputTests : IDisposable
     [Fact]
     public void FormsAreTypedAndSentAndOfflineTheyWaitForNoInternet()
     {
-        var text = Run(0, "click settings", "click feedback", "type input Hello there", "click send", "click ok",
+        // as the program runs: a handler's exception is logged and the game goes on
+        Engine.throwExceptions = false;
+        var text = Run(0, "click settings", "type level abc", "click feedback", "type input Hello there", "click send", "click ok",
             "click settings", "click feedback", "offline", "click send", "wait 16");
 
+        Assert.IsType<FormatException>(Engine.exceptions.Single());
+        Assert.Contains("type level abc: coins 0, lives 5 (Full), UISettingsPanel", text);
         var mail = Directory.GetFiles(Path.Combine(Application.persistentDataPath, "outbox")).Single();
         Assert.Equal("[]\nHello there", File.ReadAllText(mail));
         Assert.Contains("click send: coins 0, lives 5 (Full), UIMsgPanel [Message] [Your message has been sent]", text);

@@ -204,6 +204,16 @@ public class SettingsTests
         Kit.Click(sp, "social/logout");
         Assert.Equal("", Kit.Text(sp, "userName"));
         Assert.True(Kit.Shown(sp, "social/login"));
+
+        // signed in here, out in the social panel while the settings are hidden
+        Kit.Click(sp, "social/login");
+        Kit.Click(sp, "close");
+        var so = Kit.Open<UISocialPanel>("social");
+        Kit.Click(so, "social/logout");
+        Kit.Click(so, "close");
+        sp = Kit.Open<UISettingsPanel>("settings");
+        Assert.Equal("", Kit.Text(sp, "userName"));
+        Assert.True(Kit.Shown(sp, "social/login"));
     }
 }
 

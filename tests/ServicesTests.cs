@@ -259,6 +259,9 @@ public class ServicesTests
         GameSave.inst.ActiveUnlime(10);
         Engine.Step(1f);
         Assert.Equal("09:59", text.text);
+        GameSave.inst.ActiveUnlime(80);
+        Engine.Step(1f);
+        Assert.Equal("1:29:58", text.text);
     }
 
     [Fact]

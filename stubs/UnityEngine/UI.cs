@@ -28,17 +28,25 @@ public class Image : Graphic {
 
 public class Selectable : UIBehaviour {
     [field: SerializeField] public bool interactable { get; set; } = true;
+
+    // Host side: a player's touch: runs act if the control is active and interactable; a handler's
+    // exception is reported as a script's in a frame, and the game goes on.
+    protected bool Touch(Action act) {
+        if (!IsActive() || !interactable) return false;
+        try {
+            act();
+        } catch (Exception ex) {
+            Engine.Report(ex);
+        }
+        return true;
+    }
 }
 
 public class Button : Selectable {
     [field: SerializeField] public UnityEvent onClick { get; set; } = new();
 
-    // Host side: a player's click: raises onClick if the button is active and interactable.
-    public bool Click() {
-        if (!IsActive() || !interactable) return false;
-        onClick.Invoke();
-        return true;
-    }
+    // Host side: a player's click raises onClick.
+    public bool Click() => Touch(onClick.Invoke);
 }
 
 // Turning one on turns off the other toggles of its group; isOn raises onValueChanged only on a change.
@@ -65,6 +73,9 @@ public class Toggle : Selectable {
             onValueChanged.Invoke(value);
         }
     }
+
+    // Host side: a player's tap switches it.
+    public bool Click() => Touch(() => isOn = !isOn);
 }
 
 public class ToggleGroup : UIBehaviour {
@@ -108,6 +119,12 @@ public class InputField : Selectable {
     public string text { get => _text; set => _text = value ?? string.Empty; }
 
     [field: SerializeField] public UnityEvent<string> onEndEdit { get; set; } = new();
+
+    // Host side: the player types value and ends the edit.
+    public bool EndEdit(string value) => Touch(() => {
+        text = value;
+        onEndEdit.Invoke(value);
+    });
 }
 
 public class LayoutElement : UIBehaviour {
