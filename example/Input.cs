@@ -9,12 +9,12 @@ using UnityEngine.UI;
 /// </summary>
 public static partial class Host
 {
-    // What a finger can reach: with a modal panel in front only its controls, nothing under a shown lock, nothing not interactable.
+    // What a finger can reach: with a modal panel in front only its controls, and nothing under a shown lock.
     static T Touchable<T>(string name) where T : Selectable
     {
         var front = PanelManager.front;
         return (front ? front.GetComponentsInChildren<T>() : Object.FindObjectsOfType<T>())
-            .FirstOrDefault(c => c.name == name && c.IsActive() && c.interactable && !c.GetComponentInChildren<UILockBtn>());
+            .FirstOrDefault(c => c.name == name && c.IsActive() && !c.GetComponentInChildren<UILockBtn>());
     }
 
     static bool Loading
@@ -35,18 +35,16 @@ public static partial class Host
         {
             case "click":
                 var button = Touchable<Button>(name);
-                if (button) button.Click();
-                else note = " (no such button in reach)";
+                // a control that takes no tap (Click, EndEdit: false) is as out of reach
+                if (!button || !button.Click()) note = " (no such button in reach)";
                 break;
             case "toggle":
                 var toggle = Touchable<Toggle>(name);
-                if (toggle) toggle.Click();
-                else note = " (no such toggle in reach)";
+                if (!toggle || !toggle.Click()) note = " (no such toggle in reach)";
                 break;
             case "type":
                 var field = words.Length == 3 ? Touchable<InputField>(words[1]) : null;
-                if (field) field.EndEdit(words[2]);
-                else note = " (no such field in reach)";
+                if (!field || !field.EndEdit(words[2])) note = " (no such field in reach)";
                 break;
             case "wait":
                 if (!float.TryParse(name, out wait)) note = " (not a number of seconds)";
