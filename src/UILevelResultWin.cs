@@ -63,6 +63,7 @@ public class UILevelResultWin : UIBasePanel
         if (stars != null)
         {
             int levelStars = LevelManager.inst.selectLevelData.GetStarsByScore(curScore);
+            curStar = 0;
             
             for (int i = 0; i < stars.childCount; i++)
             {
@@ -97,7 +98,6 @@ public class UILevelResultWin : UIBasePanel
     void ShowStar()
     {
         GameSfx.GetStar();
-        // curStar is never reset here, so a second OnShow continues from the previous count.
         stars.GetChild(curStar).gameObject.SetActive(true);
         curStar++;
     }

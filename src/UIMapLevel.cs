@@ -69,6 +69,7 @@ public class UIMapLevel : MonoBehaviour
 	public void SetLevelIndex(int index)
 	{
 		indexLevel = index;
+		enabledLevel = false;
 		
 		disabled.SetActive(true);
 		current.SetActive(false);

@@ -24,7 +24,7 @@ public class UIMigrateRewardPanel : MonoBehaviour
 	{
 		// A duplicate returns before subscribing to sceneLoaded, so only the first instance
 		// handles scene changes.
-		if (_inst != null)
+		if (_inst != null && _inst != this)
 			return;
 
 		_inst = this;

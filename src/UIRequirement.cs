@@ -34,7 +34,7 @@ public class UIRequirement : MonoBehaviour
             {
                 AddBugIcons(this.icon);
             }
-            else
+            else if(req != null)
             {
                 icon.sprite = asset.GetSprite(req.statName);
             }

@@ -83,6 +83,7 @@ public class UIStepsCounter : MonoBehaviour
         // once.
         if (Mathf.Abs(_prevValue - _curValue) > 1)
         {
+            CancelInvoke("RefreshCount");
             RefreshCount();
         }
         else

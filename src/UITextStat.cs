@@ -35,6 +35,7 @@ public class UITextStat : MonoBehaviour
     protected virtual void OnEnable()
     {
         GameStatistic.inst.RegisterCallback(statName, RefreshLabel);
+        RefreshLabel(GameStatistic.inst.GetStatValue(statName));
     }
 
     protected virtual void RefreshLabel(float value)

@@ -68,6 +68,17 @@ public class GameFlowTests : IDisposable
         Assert.Equal(1, GameSave.inst.currentLevel);
         Assert.Equal(5, GameSave.inst.numLife);
         Assert.Equal(LevelManager.inst.levels[0].GetFirstRewardCount(0), GameSave.inst.numPrem);
+        // shown again, it lights the same stars
+        string Lit() => string.Concat(win.transform.Find("Stars").Cast<Transform>().Select(s => s.gameObject.activeSelf ? '*' : '.'));
+        string lit = Lit();
+        win.Hide();
+        win.Show();
+        Engine.Run(3f);
+        Assert.Equal(lit, Lit());
+        // a goal item given no goal still sets itself up
+        var goal = UnityEngine.Object.Instantiate(GameUI.current.GetComponentInChildren<UIRequirementBar>().ReqItemPrefab);
+        goal.Init(null, false);
+        Assert.False(goal.tick.activeSelf);
         Click("SummaryPanel/WinPanel/NextBtn");
         Assert.Equal(1, MapUI.startSelectLevel);
         Assert.True(Engine.RunUntil(() => GameController.currentSceneName == "Map", 10));

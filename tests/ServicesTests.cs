@@ -245,6 +245,13 @@ public class ServicesTests
         Assert.Equal("trigger", trigger.GetComponent<Animator>().currentState);
         Assert.True(life.unlim.activeSelf);
         Assert.False(life.life.activeSelf);
+
+        // a change made while the label is off shows once it is on again
+        stat.enabled = false;
+        GameStatistic.SendVar(StatID.Score, 5);
+        stat.enabled = true;
+        Assert.Equal(GameStatistic.inst.GetStatValue("t_score").ToString(), stat.GetComponent<Text>().text);
+        Assert.NotEqual("120", stat.GetComponent<Text>().text);
     }
 
     [Fact]
@@ -299,6 +306,18 @@ public class ServicesTests
         UnityEngine.SceneManagement.SceneManager.LoadScene("ComicsEnd");
         Engine.Step(0.1f);
         Assert.False(moving.gameObject.activeSelf);
+
+        // read by a script woken before it, the panel still sets itself up
+        UnityEngine.Object.Destroy(reward.gameObject);
+        Engine.Step(0.1f);
+        reward = Make<UIMigrateRewardPanel>(r => r.rewardText = Host.AddText("count", Host.Add("reward", r.transform).transform), typeof(ReadsRewardPanel));
+        reward.MoveFrom(Host.Add("from", null).transform, "5");
+        Assert.True(reward.rewardText.transform.parent.gameObject.activeSelf);
+    }
+
+    class ReadsRewardPanel : MonoBehaviour
+    {
+        void Awake() { _ = UIMigrateRewardPanel.inst; }
     }
 
     [Fact]

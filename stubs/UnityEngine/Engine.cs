@@ -393,6 +393,10 @@ public static class Engine {
         else invokes.Add((target, m, Time._time + time));
     }
 
+    internal static void CancelInvoke(MonoBehaviour target, string methodName) {
+        invokes.RemoveAll(e => ReferenceEquals(e.target, target) && e.method.Name == methodName);
+    }
+
     internal static void SendMessage(GameObject go, string methodName, object value, SendMessageOptions options) {
         bool received = false;
         if (go.activeInHierarchy) {

@@ -208,6 +208,7 @@ public class MonoBehaviour : Behaviour {
     public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
     // Calls the method of that name (any visibility, no parameters) after time scaled seconds.
     public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
+    public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
 }
 
 // 2D: world = parentWorld + Rz(parentAngle) * (parentLossyScale * local).
