@@ -52,7 +52,7 @@ namespace Match3 {
         public int GetRandomGarbage() {
             // Returns 10 or 9 as the garbage type, with randTwo as the chance of 10, or -1 when no
             // garbage spawns.
-            return (_chance > UnityEngine.Random.value) ? ((_randTwo > UnityEngine.Random.value) ? 10 : 9) : -1;
+            return (_chance > UnityEngine.Random.value) ? ((_randTwo > UnityEngine.Random.value) ? (int)JewelType.Garbage2 : (int)JewelType.Garbage1) : -1;
         }
     }
 }

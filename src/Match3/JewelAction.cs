@@ -78,23 +78,22 @@ namespace Match3 {
 
             var go1 = first.gameObject;
             var go2 = second.gameObject;
-            float t = time;
             var mover = Fx.FxManager.GetEffectProc(go1);
             mover.DoneEffects();
-            mover.AddEffect(new Fx.FxMoveTo(go1, t) { to = go2.transform.localPosition, isNext = true, isLocal = true });
+            mover.AddEffect(new Fx.FxMoveTo(go1, time) { to = go2.transform.localPosition, isNext = true, isLocal = true });
 
             if(!isLedybug) {
-                mover.AddEffect(new Fx.FxScaleTo(go1, t * 0.5f) { to = Vector3.one * 0.5f });
-                mover.AddEffect(new Fx.FxScaleTo(go1, t * 0.5f) { to = Vector3.one });
+                mover.AddEffect(new Fx.FxScaleTo(go1, time * 0.5f) { to = Vector3.one * 0.5f });
+                mover.AddEffect(new Fx.FxScaleTo(go1, time * 0.5f) { to = Vector3.one });
             }
 
             mover = Fx.FxManager.GetEffectProc(go2);
             mover.DoneEffects();
             mover.AddEffect(new Fx.FxChangeSortingLayerChilds(go2, 0f, "JewelUp") { isNext = true });
-            mover.AddEffect(new Fx.FxMoveTo(go2, t) { to = go1.transform.localPosition, isNext = true, isLocal = true });
+            mover.AddEffect(new Fx.FxMoveTo(go2, time) { to = go1.transform.localPosition, isNext = true, isLocal = true });
 
-            mover.AddEffect(new Fx.FxScaleTo(go2, t * 0.5f) { to = Vector3.one * 1.5f });
-            mover.AddEffect(new Fx.FxScaleTo(go2, t * 0.5f) { to = Vector3.one });
+            mover.AddEffect(new Fx.FxScaleTo(go2, time * 0.5f) { to = Vector3.one * 1.5f });
+            mover.AddEffect(new Fx.FxScaleTo(go2, time * 0.5f) { to = Vector3.one });
             // Not chained with isNext, so it resets the layer to Jewel at the start of the scale
             // steps rather than when they end.
             mover.AddEffect(new Fx.FxChangeSortingLayerChilds(go2, 0f, "Jewel"));
@@ -245,8 +244,8 @@ namespace Match3 {
         IEnumerator DestroyJewels(GameField gf, int bonusItr, int jewelsType, BonusType bonusType) {
             {
                 var jewel = gf.GetJewel(bonusItr);
-                var fxBonus = Spawner.inst.GetComponent<Assets>().GetPrefab("superBonusFx") as GameObject;
-                var fxObj = Object.Instantiate(fxBonus) as GameObject;
+                var fxBonus = Spawner.inst.GetComponent<Assets>().GetPrefab("superBonusFx");
+                var fxObj = Object.Instantiate(fxBonus);
 
                 fxObj.transform.SetParent(jewel.transform.parent, false);
                 fxObj.transform.localPosition = jewel.transform.localPosition;
@@ -255,8 +254,8 @@ namespace Match3 {
                 var p = Fx.FxManager.GetEffectProc(jewel.gameObject);
 
                 p.ClearEffects();
-                // Type 8 vanishes at once without the birth effect; other types shrink over 0.2s.
-                if(jewel.type != 8) {
+                // Super (8) vanishes at once without the birth effect; others shrink over 0.2s.
+                if(jewel.type != (int)JewelType.Super) {
 				
                     Fx.FxManager.AddBonusBorn(fxObj.transform);
                     p.AddEffect(new Fx.FxScaleTo(jewel.gameObject, 0.2f) { to = Vector3.zero });
@@ -338,9 +337,9 @@ namespace Match3 {
             }
             var ep = Fx.FxManager.GetEffectProc(go);
             index = gf.algorithm.GetTopCell(index.i);
-            // Starts one step above the top cell of the column; 0.76 matches the cell spacing used
-            // by BailerAction.
-            var pos = (Vector2)gf.IndexToWorldPoint(index) + Vector2.up * 0.76f;
+            // Starts one step above the top cell of the column; the step is GameField.cellSize, the
+            // cell spacing BailerAction uses too.
+            var pos = (Vector2)gf.IndexToWorldPoint(index) + Vector2.up * GameField.cellSize;
             if(UIBonusDragAndDrop.TakeObject)
                 ep.AddEffect(new Fx.FxMoveTo(go, 0.2f) { to = pos, transitionFunction = Fx.Transitions.easeIn, isLocal = true });
             else {
@@ -496,10 +495,10 @@ namespace Match3 {
         public BailerAction(GameField gf, Index index) : base(null) {
             // The index is cloned because the coroutine changes a copy and the caller's index must
             // stay as it was.
-            gf.StartCoroutine(Func(gf, index.Clone()));
+            gf.StartCoroutine(MoveJewelDown(gf, index.Clone()));
         }
 
-        IEnumerator Func(GameField gf, Index index) {
+        IEnumerator MoveJewelDown(GameField gf, Index index) {
             float fxTime = 0.2f;
             bool isJewelDown = gf.algorithm.IsJewelDown(index);
             var curItr = gf.field.IndexToItr(index);
@@ -516,7 +515,7 @@ namespace Match3 {
             var pos = jewel.transform.position;
             var p = Fx.FxManager.GetEffectProc(jewel.gameObject);
             p.AddEffect(new Fx.FxScale(jewel.gameObject, fxTime) { from = Vector3.one, to = Vector3.zero, isNext = true });
-            p.AddEffect(new Fx.FxMove(jewel.gameObject, fxTime) { from = pos, to = pos + Vector3.down * 0.76f * 0.5f });
+            p.AddEffect(new Fx.FxMove(jewel.gameObject, fxTime) { from = pos, to = pos + Vector3.down * GameField.cellSize * 0.5f });
             yield return new WaitForSeconds(fxTime);
             gf.RemoveJewel(curItr);
             int jewelType = oldJewelType;
@@ -535,7 +534,7 @@ namespace Match3 {
             pos = jewel.transform.position;
             p = Fx.FxManager.GetEffectProc(jewel.gameObject);
             p.AddEffect(new Fx.FxScale(jewel.gameObject, fxTime) { from = Vector3.zero, to = Vector3.one, isNext = true });
-            p.AddEffect(new Fx.FxMove(jewel.gameObject, fxTime) { from = pos + Vector3.up * 0.76f * 0.5f, to = pos });
+            p.AddEffect(new Fx.FxMove(jewel.gameObject, fxTime) { from = pos + Vector3.up * GameField.cellSize * 0.5f, to = pos });
             p.UpdateEffects(0f);
 
             yield return new WaitForSeconds(fxTime);

@@ -303,7 +303,7 @@ namespace Match3 {
             if(jdLogic.isActive && !jdLogic.isMaxSpawn && field.GetIndexesByType((int)JewelType.Custom).Count == 0)
                 return (int)JewelType.Custom;
             int type = _garbage != null ? _garbage.GetRandomGarbage() : -1;
-            if(type >= 0 && field.GetIndexesByType(9).Count + field.GetIndexesByType(10).Count < _garbage.maxPercent * field.count)
+            if(type >= 0 && field.GetIndexesByType((int)JewelType.Garbage1).Count + field.GetIndexesByType((int)JewelType.Garbage2).Count < _garbage.maxPercent * field.count)
                 return type;
             return algorithm.GetNewTypeJewel(itr);
         }

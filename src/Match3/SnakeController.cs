@@ -30,10 +30,10 @@ namespace Match3 {
 					_itersSet.Add(headCell);
 					_itersList.Add(headCell);
 
-					int prevCell = FindNext(headCell);
-					if(prevCell == headCell)
+					int nextCell = FindNext(headCell);
+					if(nextCell == headCell)
 						break;
-					headCell = prevCell;
+					headCell = nextCell;
 				}
 				// A valid snake must be a closed loop of more than one cell whose ends touch.
 				if(_itersList.Count == 1 || !field.IsNext(_itersList[0], _itersList[_itersList.Count - 1])) {

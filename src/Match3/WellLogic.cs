@@ -77,15 +77,15 @@ namespace Match3 {
 			if(rock) {
 				// Rope attach point sits a little above the rock's centre (0.76 × 0.45 ≈ 0.34
 				// units).
-				Vector3 l = rock.position + Vector3.up * 0.76f * 0.45f;
-				Vector3 offset = (ui.rope.position - l);
+				Vector3 attachPoint = rock.position + Vector3.up * GameField.cellSize * 0.45f;
+				Vector3 offset = (ui.rope.position - attachPoint);
 				Vector3 curr = ui.rope.localEulerAngles;
 				// Atan2 gives the angle from the +x axis; subtracting 90 points the rope's local
 				// up axis at the attach point.
 				curr.z = Mathf.Atan2(offset.y, offset.x) * Mathf.Rad2Deg - 90;
 				ui.rope.localEulerAngles = curr;
 
-				Vector2 screenPoint = RectTransformUtility.WorldToScreenPoint(Camera.main, l);
+				Vector2 screenPoint = RectTransformUtility.WorldToScreenPoint(Camera.main, attachPoint);
 				Vector2 localPoint;
 				// Stretches the rope's height in canvas space to reach the rock.
 				if(RectTransformUtility.ScreenPointToLocalPointInRectangle(ui.transform as RectTransform, screenPoint, Camera.main, out localPoint)) {
