@@ -88,9 +88,8 @@ public class GameSave
         PlayerData.GetInt("prem");
         PlayerData.GetInt("level");
         GameStatistic.inst.Load();
-        var lang = GetData("lang", string.Empty);
         // none saved: the first language
-        I2.Loc.LocalizationManager.CurrentLanguage = lang;
+        I2.Loc.LocalizationManager.CurrentLanguage = GetData("lang", string.Empty);
         UISettingsPanel.sToggleFullscreen(fullScreen);
         UpdateLife();
     }

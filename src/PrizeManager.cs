@@ -61,15 +61,15 @@ public class PrizeManager : MonoBehaviour
 		foreach (Prize prize in list)
 			summChance += prize.chance;
 
-		int summ = UnityEngine.Random.Range(0, summChance);
+		int roll = UnityEngine.Random.Range(0, summChance);
 	
 		for (int i = 0; i < list.Count; i++)
 		{
 			Prize prize = list[i];
-			if (summ < prize.chance)
+			if (roll < prize.chance)
 				return prize;
 
-			summ -= prize.chance;
+			roll -= prize.chance;
 		}
 		return null;
 	}

@@ -121,8 +121,7 @@ namespace Exp
         static public Dictionary<string, float> GetAllData()
         {
             Dictionary<string, float> data = new Dictionary<string, float>();
-            Dictionary<string, DataCallback>.KeyCollection keys = storage.Keys;
-            foreach (string key in keys) data.Add(key, storage[key].data);
+            foreach (string key in storage.Keys) data.Add(key, storage[key].data);
             return data;
         }
     }

@@ -40,30 +40,26 @@ namespace Exp
 
         public void Load()
         {
-            Dictionary<string, Stat>.ValueCollection values = _stats.Values;
-            foreach (Stat stat in values)
+            foreach (Stat stat in _stats.Values)
                 stat.Load();
         }
 
         public void Save()
         {
-            Dictionary<string, Stat>.ValueCollection values = _stats.Values;
-            foreach (Stat stat in values)
+            foreach (Stat stat in _stats.Values)
                 stat.Save();
 
         }
 
         public void Reset()
         {
-            Dictionary<string, Stat>.ValueCollection values = _stats.Values;
-            foreach (Stat stat in values)
+            foreach (Stat stat in _stats.Values)
                 stat.Reset();
         }
 
         public void Clear()
         {
-            Dictionary<string, Stat>.ValueCollection values = _stats.Values;
-            foreach (Stat stat in values)
+            foreach (Stat stat in _stats.Values)
                 stat.Clear();
         }
 
@@ -96,14 +92,14 @@ namespace Exp
 
         List<Stat> GetStats(string id)
         {
-            List<Stat> dic;
-            if (_dicStatID.TryGetValue(id, out dic)) return dic;
+            List<Stat> stats;
+            if (_dicStatID.TryGetValue(id, out stats)) return stats;
             return null;
         }
 
         List<Stat> SafeGetStats(string id)
         {
-            List<Stat> stats = GetStats(id); ;
+            List<Stat> stats = GetStats(id);
             if (stats == null)
             {
                 stats = new List<Stat>();
