@@ -96,14 +96,13 @@ public class UIGameTaskPanel : UIBasePanel
 
             if (comps.Length > 0)
             {
-                var daList = GameTaskManager.inst.GetTaskList(GameSave.inst.currentLevel);
+                var taskList = GameTaskManager.inst.GetTaskList(GameSave.inst.currentLevel);
 
-                if (daList.Count == comps.Length)
+                if (taskList.Count == comps.Length)
                 {
                     for(int i = 0; i < comps.Length; i++)
                     {
-                        var comp = comps[i];
-                        comp.Init(daList[i]);
+                        comps[i].Init(taskList[i]);
                     }
                 }
 

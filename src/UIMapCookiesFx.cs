@@ -98,7 +98,7 @@ public class UIMapCookiesFx : MonoBehaviour
 			if(chancePS > Random.value)
 			{
 				
-				Transform trPs = (Transform)Instantiate(CoociPrefabPS);
+				Transform trPs = Instantiate(CoociPrefabPS);
 				// Matches the particle start to the image's stagger delay so both begin together.
 				trPs.GetComponent<ParticleSystem>().startDelay = delay;
 				trPs.SetParent(go.transform, false);

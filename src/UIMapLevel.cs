@@ -178,7 +178,7 @@ public class UIMapLevel : MonoBehaviour
 		shane.SetActive(true);
 		
 		GameObject effectPrefab = GameController.assets.GetPrefab("NewLevelFx");
-		GameObject effect = Instantiate(effectPrefab, transform, false) as GameObject;
+		GameObject effect = Instantiate(effectPrefab, transform, false);
 		
 		effect.transform.localPosition = Vector3.up * 45;
 		Destroy(effect, 4);

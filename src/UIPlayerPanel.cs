@@ -74,10 +74,9 @@ public class UIPlayerPanel : UIBasePanel
         ef.AddEffect(new FxDestroy(trEf.gameObject, 0));
         ef.UpdateEffects(0);
 
-        int oldMoney = GameSave.inst.numPrem;
 		// Assumes the reward is already saved: the counter starts at balance minus money, then
 		// counts up to the balance after one second.
-		oldMoney = GameSave.inst.numPrem - money;
+		int oldMoney = GameSave.inst.numPrem - money;
 
         ef = FxManager.GetEffectProc(moneyText.gameObject);
         ef.AddEffect(new UICounterFx(moneyText, 0, oldMoney));

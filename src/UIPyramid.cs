@@ -25,7 +25,7 @@ public class UIPyramid : MonoBehaviour {
     // Only the first (childCount * coef - count) children stay visible. For example, 10 children
     // with coef 1 and count 3 show 7.
     int all = (int)(container.childCount * coef);
-    int diff = (int)(all - count);
+    int diff = all - count;
     for(int i = 0; i < container.childCount; i++)
     {
       container.GetChild(i).gameObject.SetActive(i < diff);

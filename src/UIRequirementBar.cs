@@ -25,7 +25,7 @@ public class UIRequirementBar : MonoBehaviour
 
   UIRequirement AddRequirementItem(Requirement req, UIRequirement Prefab)
   {
-    UIRequirement reqItem = (UIRequirement)Instantiate(Prefab);
+    UIRequirement reqItem = Instantiate(Prefab);
     reqItem.transform.SetParent(transform, false);
 
     reqItem.Init(req, false);

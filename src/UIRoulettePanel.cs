@@ -91,14 +91,14 @@ public class UIRoulettePanel : UIBasePanel
             // edges.
             int disanceLoop = 45;
             float curOffset = (int)offset % disanceLoop;
-            int curPart = (int)(offset + disanceLoop / 2) / (int)disanceLoop;
+            int curPart = (int)(offset + disanceLoop / 2) / disanceLoop;
             float factorMove = pimpMoveCurve.Evaluate(curOffset / disanceLoop);
             // factorDeth runs from 0 to 1 over timeSpin. The dead-zone curve pushes the pointer
             // further out as the spin slows, with its two uses capped at 0.7 and 0.5.
             float factorDeth = Mathf.Clamp(Time.time - _startSpin, 0, timeSpin) / timeSpin;
-            float factorDeth2 = pimpDethZoneCurve.Evaluate(factorDeth);
+            float dethZone = pimpDethZoneCurve.Evaluate(factorDeth);
             Vector2 pos = pimp.anchoredPosition;
-            pos.x = Mathf.Lerp(minPos + (maxPos - minPos) * Mathf.Clamp(factorDeth2, 0, 0.7f), maxPos, factorMove + Mathf.Clamp(factorDeth2, 0, 0.5f));
+            pos.x = Mathf.Lerp(minPos + (maxPos - minPos) * Mathf.Clamp(dethZone, 0, 0.7f), maxPos, factorMove + Mathf.Clamp(dethZone, 0, 0.5f));
             pimp.anchoredPosition = pos;
 
             if(curPart != _curPart)
@@ -115,8 +115,7 @@ public class UIRoulettePanel : UIBasePanel
 
         // The sector index is the prize's position in listPrize, so the prize order must match the
         // sectors on the wheel face.
-        int preSector = listPrize.IndexOf(prize);
-        return preSector;
+        return listPrize.IndexOf(prize);
     }
 
     public void TrySpin()
