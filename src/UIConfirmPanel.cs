@@ -43,15 +43,15 @@ public class UIConfirmPanel : UIBasePanel {
         }
     }
 
-    public void SetBody(params object[] obj)
+    public void SetBody(params object[] args)
     {
         if (textBody)
         {
 			var localize = textBody.GetComponent<I2.Loc.Localize>();
 			if (localize) {
-				// The translated term is a format template; obj fills its {0}, {1} placeholders in
+				// The translated term is a format template; args fill its {0}, {1} placeholders in
 				// order.
-				textBody.text = string.Format(I2.Loc.ScriptLocalization.Get(localize.Term), obj);
+				textBody.text = string.Format(I2.Loc.ScriptLocalization.Get(localize.Term), args);
 			}
 		}
     }

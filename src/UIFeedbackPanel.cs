@@ -74,20 +74,20 @@ public class UIFeedbackPanel : UIBasePanel
     }
 
 
-    private void ShowStars(int c)
+    private void ShowStars(int starIndex)
     {
         for (int i = 0; i < stars.childCount; i++)
         {
             Transform star = stars.GetChild(i);
-            // Child i stays visible for every i up to c, so clicking star index 2 lights three
+            // Child i stays visible for every i up to starIndex, so clicking star index 2 lights three
             // stars.
-            star.gameObject.SetActive((c>=i));
+            star.gameObject.SetActive((starIndex>=i));
         }
     }
 
-    public void OnClickStars(int c)
+    public void OnClickStars(int starIndex)
     {
-        _curStars = c;
+        _curStars = starIndex;
         ShowStars(_curStars);
     }
 }

@@ -24,8 +24,8 @@ public class UIGotLifeTime : MonoBehaviour
         else if (GameSave.inst.timeNextLife > 0)
         {
             // timeNextLife and GetRealTime are in milliseconds, as msToTime expects.
-            int mcd = (int)(GameSave.inst.timeNextLife - GameSave.GetRealTime());
-            target.text = msToTime(mcd);
+            int msLeft = (int)(GameSave.inst.timeNextLife - GameSave.GetRealTime());
+            target.text = msToTime(msLeft);
         }
         else
         {
@@ -35,19 +35,18 @@ public class UIGotLifeTime : MonoBehaviour
 
     public static string msToTime(int duration)
     {
-        // "ms" holds seconds: 125000 ms gives 2 minutes and 5 seconds, shown as "02:05"; hours
-        // wrap at 24.
-        int ms = (duration / 1000) % 60;
+        // 125000 ms gives 2 minutes and 5 seconds, shown as "02:05"; hours wrap at 24.
+        int sec = (duration / 1000) % 60;
         int min = (duration / (1000*60)) % 60;
         int hours = (duration / (1000 * 60 * 60)) % 24;
 
         if (hours > 0)
         {
-            return string.Format("{0}:{1:d2}:{2:d2}", hours, min, ms);
+            return string.Format("{0}:{1:d2}:{2:d2}", hours, min, sec);
         }
         else
         {
-            return string.Format("{0:d2}:{1:d2}", min, ms);
+            return string.Format("{0:d2}:{1:d2}", min, sec);
         }
     }
 }

@@ -22,8 +22,8 @@ public class UILevelResultWin : UIBasePanel
         base.OnShow();
 
         // cc is taken as 1-based, so 1 is subtracted for the reward lookup.
-        int levelId = GameSave.inst.GetResultLevelData(LevelManager.inst.selectLevel).cc - 1;
-        int reward  = LevelManager.inst.selectLevelData.GetFirstRewardCount(levelId);
+        int completeCount = GameSave.inst.GetResultLevelData(LevelManager.inst.selectLevel).cc - 1;
+        int reward  = LevelManager.inst.selectLevelData.GetFirstRewardCount(completeCount);
 
         if (rewardCountText)
         {

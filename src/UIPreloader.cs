@@ -48,10 +48,10 @@ public class UIPreloader : MonoBehaviour {
     {
       isActive = _progressBar.gameObject.activeSelf;
     }
-    var temp = root.transform.Find("progress");
-    if(temp)
+    var progressTr = root.transform.Find("progress");
+    if(progressTr)
     {
-      _progressBar = temp.GetComponent<Slider>();
+      _progressBar = progressTr.GetComponent<Slider>();
     }
     if(_progressBar)
     {

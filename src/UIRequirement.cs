@@ -124,8 +124,8 @@ public class UIRequirement : MonoBehaviour
         var allBugs = new List<int>();
         if(string.IsNullOrEmpty(LevelManager.inst.selectLevelData.bugs.types) == false)
         {
-            var temp = LevelManager.inst.selectLevelData.bugs.types.Split(';');
-            foreach(var t in temp)
+            var bugTypes = LevelManager.inst.selectLevelData.bugs.types.Split(';');
+            foreach(var t in bugTypes)
             {
                 // Entries are separated by ';' and each must parse as an int, or int.Parse throws.
                 allBugs.Add(int.Parse(t));

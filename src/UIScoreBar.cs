@@ -36,14 +36,14 @@ public class UIScoreBar : MonoBehaviour
         {
             // score by star
             float scoreByStarI = float.Parse(scoreByStar[i]);
-            RectTransform start = stars.GetChild(i) as RectTransform;
+            RectTransform star = stars.GetChild(i) as RectTransform;
             // A star sits at its share of the bar width. With thresholds 1000;2000;4000 on a
             // 400-wide bar, the first star goes at x = 100.
-            start.anchoredPosition = new Vector2(totalWidth * (scoreByStarI / maxScore), 0);
+            star.anchoredPosition = new Vector2(totalWidth * (scoreByStarI / maxScore), 0);
 
             // The active star copies the world position of the inactive one so that the two
             // overlap.
-            starsActive.GetChild(i).position = start.position;
+            starsActive.GetChild(i).position = star.position;
         }
         RefreshSlider();
         RefreshStars();
@@ -56,13 +56,13 @@ public class UIScoreBar : MonoBehaviour
         var i = (int)(starsValue - 1);
         if (stars == null || starsActive == null || i < 0)
             return;
-        Transform start = stars.GetChild(i);
+        Transform star = stars.GetChild(i);
         RectTransform starA = starsActive.GetChild(i) as RectTransform;
         starA.gameObject.SetActive(true);
         // The fly effect plays only while this component is enabled; the star is turned on either
         // way.
         if (enabled)
-            FxManager.ShowStar(starA, start.position);
+            FxManager.ShowStar(starA, star.position);
     }
 
     private void RefreshStars()

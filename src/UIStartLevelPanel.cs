@@ -44,10 +44,10 @@ public class UIStartLevelPanel : UIBasePanel
 
     protected override void OnShow()
     {
-        var r = GameSave.inst.GetResultLevelData(LevelManager.inst.selectLevel);
+        var result = GameSave.inst.GetResultLevelData(LevelManager.inst.selectLevel);
         // The localized term is a format string; slot {0} takes the 1-based level number.
         levelText.text = string.Format(I2.Loc.ScriptLocalization.Get(levelText.GetComponent<I2.Loc.Localize>().Term), LevelManager.inst.selectLevel + 1);
-        int starCount = r.st;
+        int starCount = result.st;
         for (int i = 0; i < stars.childCount; i++)
         {
             // This shows as many stars as the best saved result for the level.
@@ -56,10 +56,10 @@ public class UIStartLevelPanel : UIBasePanel
 
         if (rewardCountText)
         {
-            // This local value is the saved field cc, not a star count, and it picks the
-            // first-time reward count. The reward row is hidden when that count is zero.
-            int stars = GameSave.inst.GetResultLevelData(LevelManager.inst.selectLevel).cc;
-            int numJewels = LevelManager.inst.selectLevelData.GetFirstRewardCount(stars);
+            // The saved completion count cc, not a star count, picks the first-time reward
+            // count. The reward row is hidden when that count is zero.
+            int completeCount = GameSave.inst.GetResultLevelData(LevelManager.inst.selectLevel).cc;
+            int numJewels = LevelManager.inst.selectLevelData.GetFirstRewardCount(completeCount);
             rewardCountText.transform.parent.gameObject.SetActive(numJewels > 0);
             rewardCountText.text = numJewels.ToString();
         }
@@ -94,8 +94,8 @@ public class UIStartLevelPanel : UIBasePanel
 
     private void SelectAllBonuses()
     {
-        var bonus = GetComponentsInChildren<UIBonus>();
-        foreach (UIBonus b in bonus)
+        var allBonuses = GetComponentsInChildren<UIBonus>();
+        foreach (UIBonus b in allBonuses)
         {
             if (!b.gameObject.activeSelf)
                 continue;

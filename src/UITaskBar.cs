@@ -66,12 +66,12 @@ public class UITaskBar : MonoBehaviour
             // Without a running level, goals come from the level data. Steps are left out, and
             // stars are left out when there are more than two goals.
             container.GetComponent<GridLayoutGroup>().enabled = true;
-            LevelManager.LevelData test = LevelManager.inst.selectLevelData;
-            foreach (var elementData in test.requirements)
+            LevelManager.LevelData levelData = LevelManager.inst.selectLevelData;
+            foreach (var elementData in levelData.requirements)
             {
                 if (elementData.stat == "t_steps")
                     continue;
-                if (elementData.stat == "t_stars" && test.requirements.Count > 2)
+                if (elementData.stat == "t_stars" && levelData.requirements.Count > 2)
                     continue;
                 AddItem(elementData.stat, elementData.need, false);
             }
@@ -82,7 +82,7 @@ public class UITaskBar : MonoBehaviour
     /// This is never started here. It would move the third of exactly three items right by 65 once
     /// layout has run.
     /// </summary>
-    IEnumerator Govnokod()
+    IEnumerator ShiftThirdItemAfterLayout()
     {
         yield return new WaitForEndOfFrame();
         if (container.childCount == 3)
